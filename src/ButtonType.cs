@@ -1,0 +1,7 @@
+public enum ButtonType
+{
+    TELCO = 0,
+    FREECHARGE,
+    PAYTM,
+    PLAY_STORE
+}

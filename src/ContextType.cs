@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ContextType
+{
+    BeatFriends = 1,
+    RankUp,
+    Bobble
+};

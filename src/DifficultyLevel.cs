@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+[System.Serializable]
+public enum DifficultyLevel
+{
+    [XmlEnum(Name = "Easy")] Easy,
+    [XmlEnum(Name = "Medium")] Medium,
+    [XmlEnum(Name = "Hard")] Hard
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IMovabaleObject
+{
+    Vector3 GetVirtualPosition();
+    Transform GetTransform();
+}

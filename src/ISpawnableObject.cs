@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ISpawnableObject
+{
+    GameObject GetGameObject();
+    void          SetGameObject();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface ITutorialMissionHandler
+{
+    void StartMission(TutorialMissionInfo tutMissionInfo);
+    void CheckMission();
+};

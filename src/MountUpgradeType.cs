@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum MountUpgradeType
+{
+    None = 0,
+    Magnet,
+    Magnet_Shield,
+    Shield,
+};

@@ -1,0 +1,6 @@
+public enum RewardCategory
+{
+    COMMON,
+    MEDIUM,
+    RARE
+};

@@ -1,0 +1,88 @@
+using System;
+
+public class ThaliCollectionMission : ITutorialMissionHandler
+{
+    TutorialMissionInfo _tutMissionInfo;
+    int _thalisCollected;
+    TutorialModeManager _tutManagerRef;
+    bool _missionActive;
+    ItemCheckPanel _checkPanelRef;
+
+
+    public ThaliCollectionMission( TutorialModeManager tutManagerRef )
+    {
+        _tutManagerRef = tutManagerRef;
+        _checkPanelRef = tutManagerRef._TutUI._LaddooCheckPanel;
+    }
+    public void StartMission( TutorialMissionInfo tutMissionInfo )
+	{
+
+        if( _missionActive )
+        {
+            return;
+        }
+		_tutMissionInfo = tutMissionInfo;
+        _thalisCollected = _tutMissionInfo._Count;
+
+        SimpleEventManager.RegisterForEvent(GameEvents.Thali_Collected, OnThaliCollected );
+
+		_missionActive = true;
+        UpdateMissionText( _tutMissionInfo._MissionText );
+
+        _checkPanelRef.Reset();
+        _checkPanelRef.gameObject.SetActive( true );
+
+        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, _tutManagerRef._GATutWorld, "thali");
+	}
+
+    private void UpdateMissionText( string t )
+    {
+        if( t != null && t != string.Empty )
+        {
+            t = t.Replace( "$C", string.Empty + _thalisCollected);
+        }
+
+        _tutManagerRef.SetTutorialMissionText( t );
+    }
+
+
+   // do nothing, we check from the callback when thalis are collected
+    public void CheckMission()
+    {
+        if( !_missionActive )
+        {
+            return;
+        }
+
+        if( _thalisCollected > 0 )
+        {
+            return;
+        }
+    }
+
+    private  void OnThaliCollected()
+    {
+        if( !_missionActive )
+        {
+            return;
+        }
+
+        _thalisCollected--;
+        _checkPanelRef.CheckItem( _tutMissionInfo._Count - _thalisCollected );
+
+         if( _thalisCollected > 0 )
+         {
+            UpdateMissionText( _tutMissionInfo._MissionText );
+            return;
+         }
+
+        SimpleEventManager.DeRegisterForEvent(GameEvents.Thali_Collected, OnThaliCollected );
+        _missionActive = false;
+        _tutManagerRef.SetLevelLoopMode( 0 );
+        UpdateMissionText( _tutMissionInfo._MissionCompleteText );
+        _tutManagerRef._CurrentActiveCheckPanel = _checkPanelRef;
+        _tutManagerRef.EndMission();
+
+        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, _tutManagerRef._GATutWorld, "thali");
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class VectorADTimeoutFlag : MonoBehaviour {
+
+    public void OnAnimComplete()
+    {
+        VectorADHandler.OnAdPlayComplete();
+    }
+}
