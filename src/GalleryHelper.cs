@@ -64,13 +64,13 @@ public class GalleryHelper : MonoBehaviour {
     public void SetGenderToMale()
     {
         _Gender = "male";
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ChooseMale");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ChooseMale");
     }
 
     public void SetGenderToFemale()
     {
         _Gender = "female";
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ChooseFemale");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ChooseFemale");
     }
 
     public void ClickToReduce()
@@ -82,7 +82,7 @@ public class GalleryHelper : MonoBehaviour {
             rt.localScale = rt.localScale - new Vector3(inc, inc, 0);
             _ScaleTracker = _GalleryPicTarget.rectTransform.localScale.x;
         }
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ScaleDown");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ScaleDown");
     }
 
     public void ClickToEnlarge()
@@ -95,19 +95,19 @@ public class GalleryHelper : MonoBehaviour {
             rt.localScale = rt.localScale + new Vector3(inc, inc, 0);
             _ScaleTracker = _GalleryPicTarget.rectTransform.localScale.x;
         }
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ScaleUp");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "ScaleUp");
     }
 
     void RotateImageLeft()
     {
         Rotate(1.0f);
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "RotateLeft");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "RotateLeft");
     }
 
     void RotateImageRight()
     {
         Rotate(-1.0f);
-        DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "RotateRight");
+        CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:Gallery", "RotateRight");
     }
 
     void Rotate(float f)

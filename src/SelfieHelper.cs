@@ -43,13 +43,13 @@ public class SelfieHelper : MonoBehaviour {
 	public void SetGenderToMale()
 	{
 		_Gender = "male";
-		DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:TakeSelfie", "ChooseMale");
+		CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:TakeSelfie", "ChooseMale");
 	}
 
 	public void SetGenderToFemale()
 	{
 		_Gender = "female";
-		DALDADORAnalyticsHandler.ReportUIButtonPress("Bobble:TakeSelfie", "ChooseFemale");
+		CBHAAnalyticsHandler.ReportUIButtonPress("Bobble:TakeSelfie", "ChooseFemale");
 	}
 
 	public void SetupWithCamera () {

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AudioHandler : MonoBehaviour {
+
+    public void PlayButtonClick() {
+        SoundManager.PlayEffect(SoundEffects.BUTTON_CLICK);
+    }
+}

@@ -1,0 +1,6 @@
+public enum CharacterStatus
+{
+    NOT_BOUGHT = 0,
+    BOUGHT,
+    SELECTED,
+};

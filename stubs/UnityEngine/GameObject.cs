@@ -1,0 +1,99 @@
+// Stand-in for Unity's GameObject: not Unity.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> _components = new List<Component>();
+		internal bool _activeSelf = true, _dontDestroy;
+		Transform _transform;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, new Type[0]) { }
+		public GameObject(string name, params Type[] components)
+		{
+			_name = name;
+			_transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
+			_transform._go = this;
+			_components.Add(_transform);
+			EngineHost._objects.Add(this);
+			EngineHost._components.Add(_transform);
+			foreach (Type t in components) if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
+		}
+
+		public Transform transform => _transform;
+		public GameObject gameObject => this;
+		public bool activeSelf => _activeSelf;
+		public bool activeInHierarchy => !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
+		public bool CompareTag(string t) => tag == t;
+
+		public void SetActive(bool value)
+		{
+			if (_activeSelf == value) return;
+			_activeSelf = value;
+			RefreshTree();
+		}
+
+		internal void RefreshTree()
+		{
+			var all = new List<Component>();
+			CollectTree(all);
+			foreach (Component c in all) c.Refresh();
+		}
+
+		internal void CollectTree(List<Component> all)
+		{
+			all.AddRange(_components);
+			foreach (Transform ch in _transform._children.ToList()) ch.gameObject.CollectTree(all);
+		}
+
+		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+		public Component AddComponent(Type type) => AddInternal(type, true);
+
+		internal Component AddInternal(Type type, bool required)
+		{
+			if (type == typeof(RectTransform))
+			{
+				if (_transform is RectTransform) return null;
+				var r = new RectTransform();
+				r._go = this;
+				_transform.MoveTo(r);
+				_components[0] = r;
+				EngineHost._components[EngineHost._components.IndexOf(_transform)] = r;
+				_transform._destroyed = true;
+				return _transform = r;
+			}
+			if (required)
+				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
+					foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+						if (t != null && GetComponent(t) == null) AddInternal(t, true);
+			var c = (Component)Activator.CreateInstance(type, true);
+			c._go = this;
+			_components.Add(c);
+			EngineHost._components.Add(c);
+			c.Refresh();
+			return c;
+		}
+
+		public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
+		public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
+		public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
+		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().ToArray();
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
+
+		IEnumerable<Component> InChildren(bool includeInactive)
+		{
+			var all = new List<Component>();
+			CollectTree(all);
+			return all.Where(c => includeInactive || c.gameObject.activeInHierarchy);
+		}
+	}
+}
