@@ -182,7 +182,7 @@ public static class MainScene
 		ReviveScreen revive = gmo.AddComponent<ReviveScreen>();
 		RankUpScene rankUp = gmo.AddComponent<RankUpScene>();
 		SettingsPanelHandler settings = gmo.AddComponent<SettingsPanelHandler>();
-		PlayLoop loop = gmo.AddComponent<PlayLoop>();
+		gmo.AddComponent<PlayLoop>();
 		gm._FocusEvents = new[] {
 			new GameManager.FocusEventProfile { _Event = GameManager.FocusEvent.MILESTONE },
 			new GameManager.FocusEventProfile { _Event = GameManager.FocusEvent.DIE, _FocusCameraSize = 20f, _SlowGameFactor = 0.1f } };
