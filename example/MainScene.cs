@@ -502,7 +502,7 @@ public static class MainScene
 		fb._LoadingOverlay = Panel("LoadingOverlay", fb.transform, false);
 		fb._LoginSuccessPopUp = Panel("LoginSuccessPopUp", fb.transform, false);
 		fb._SwamijiImage = Go("RoboBheem", fb._LoginSuccessPopUp.transform, 0f, 0f, false);
-		fb._ButtonText = Btn("Ok", fb._LoginSuccessPopUp.transform, fb.CloseLoginSuccessPopUp, "OK").GetComponentInChildren<Text>();
+		fb._ButtonText = Btn("Ok", fb._LoginSuccessPopUp.transform, fb.CloseLoginSuccessPopUp, "OK").GetComponentInChildren<Text>(true);
 		fb._LoginFailedPopUp = Panel("LoginFailedPopUp", fb.transform, false);
 		Label("Text", fb._LoginFailedPopUp.transform, "Login failed");
 		Btn("Close", fb._LoginFailedPopUp.transform, fb.CloseLoginFailedPopUp);

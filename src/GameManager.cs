@@ -1029,7 +1029,7 @@ public class GameManager : MonoBehaviour {
             return GetNextUnPurchased(list, lockedInd);
         }
 
-        if(r < RankAndMissionsHandler.TryFirstLockedProbability * totProb) {
+        if(r < (RankAndMissionsHandler.TryNotBoughtProbability + RankAndMissionsHandler.TryFirstLockedProbability) * totProb) {
             return GetNextLocked(list, lockedInd);
         }
 

@@ -16,6 +16,15 @@ public class GameTerrainHandler : MonoBehaviour
         _instance = this;
     }
 
+    // The first terrains: the tutorial's start terrain while the tutorial is on
+    void Start()
+    {
+        if( TutorialModeManager.IsTutorialEnabled() )
+        {
+            TutorialModeManager.LoadTutorialFeature();
+        }
+    }
+
     public static GameTerrainHandler GetReference()
     {
         if( _instance == null )

@@ -148,6 +148,7 @@ public class NewStoreManager : MonoBehaviour
         ZPlayerPrefs.SetInt(MOUNT_STATUS + _TutorialMount + "_" + _TutorialMountUpgrade, (int)CharacterStatus.BOUGHT);
         ZPlayerPrefs.Save();
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("Store:Bought:" + _TutorialMount + ":" + _TutorialMountUpgrade + ":Tutorial");
+        TutorialModeManager.PurchaseSuccessfulPopupClosed();    // no purchase-success pop-up in this build: closed at once
 
         if (onComplete != null)
         {

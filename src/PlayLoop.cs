@@ -62,6 +62,7 @@ public class PlayLoop : MonoBehaviour {
             ScoreManager.GetInstance().ResetDisplay();
         }
         PlayerAnimationController.ResetPlayerForHome();
+        CameraZoom.GetInstance().ShowHome();
         GameManager.Instance.ShowHome();
     }
 

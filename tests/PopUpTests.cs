@@ -1,0 +1,218 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Jobs 19 (Facebook pop-ups and notification), 26 (Vector ad), 27 (back button and quit pop-up).
+public class PopUpTests
+{
+	static FBPopUpController Load(Action before = null)
+	{
+		BackButtonHandler.IsFBLoginPopUpActive = BackButtonHandler.IsFBSuccessPopUpActive = false;
+		BackButtonHandler.IsFBFailedPopUpActive = BackButtonHandler.IsFBInvitePopUpActive = false;
+		BackButtonHandler.IsBoostBankPopUpActive = BackButtonHandler.IsDailyRewardsScreenActive = false;
+		FBHandler.TestLoginSucceeds = false;
+		Scene.Load(() => { PlayerPrefs.SetInt("TUTORIAL_SHOWN", 2); ZPlayerPrefs.SetInt("PLAYER_RANK", 3); if (before != null) before(); }, 30);
+		return MainScene.Get<FBPopUpController>();
+	}
+
+	static void Back() { EngineHost.PressBack(); EngineHost.RunFrames(2); }
+
+	static bool Interactable(GameObject g) => g.GetComponentInChildren<Button>(true).interactable;
+
+	static void Login(FBPopUpController fb, bool succeeds)
+	{
+		FBHandler.TestLoginSucceeds = succeeds;
+		try { fb.LogInToFB(); Assert.True(fb._LoadingOverlay.activeSelf); EngineHost.RunSeconds(0.5f); }
+		finally { FBHandler.TestLoginSucceeds = false; }
+	}
+
+	[Fact]
+	public void Job19_SocialButtonLoginUnlocksRoboBheemThenInvites()
+	{
+		FBPopUpController fb = Load();
+		FBNotificationHandler note = MainScene.Get<FBNotificationHandler>();
+		Assert.True(note._FBLogin.activeSelf);
+		GameManager.Instance._SocialButton.onClick.Invoke();
+		Assert.True(fb._LoginPopUp.activeSelf && BackButtonHandler.IsFBLoginPopUpActive);
+		Assert.Equal(1, fb._AnimatedPuppet.transform.childCount);
+
+		EngineHost.InternetReachable = false; // offline: the pop-up closes, no login
+		fb.LogInToFB();
+		EngineHost.RunFrames(3);
+		Assert.False(fb._LoginPopUp.activeSelf || BackButtonHandler.IsFBLoginPopUpActive || fb._LoadingOverlay.activeSelf);
+		Assert.True(MainScene.Get<InternetConnectionHandler>()._NoInternetPopUp.activeSelf);
+		Assert.DoesNotContain(EngineHost.Log, l => l.Contains("[FB] Login started"));
+
+		EngineHost.InternetReachable = true;
+		fb.ShowFBPopUp();
+		Assert.Equal(1, fb._AnimatedPuppet.transform.childCount);
+		Login(fb, true);
+		Assert.False(fb._LoginPopUp.activeSelf || fb._LoadingOverlay.activeSelf);
+		Assert.True(fb._LoginSuccessPopUp.activeSelf && fb._SwamijiImage.activeSelf && BackButtonHandler.IsFBSuccessPopUpActive);
+		Assert.Equal("PLAY ROBO BHEEM", fb._ButtonText.text);
+		Assert.False(NewStoreManager.IsPlayableCharacterPendingPurchase(PlayableCharacter.TRON_BHEEM));
+		Assert.True(note._FBInvite.activeSelf);
+		Assert.False(note._FBLogin.activeSelf);
+
+		fb.CloseLoginSuccessPopUp();
+		Assert.False(fb._LoginSuccessPopUp.activeSelf || BackButtonHandler.IsFBSuccessPopUpActive);
+		fb.ShowFBPopUp();
+		Assert.True(fb._InvitePopUp.activeSelf && BackButtonHandler.IsFBInvitePopUpActive);
+		fb.InviteFriends();
+		Assert.Contains(EngineHost.Log, l => l.Contains("InviteFBFriends"));
+		Back();
+		Assert.False(fb._InvitePopUp.activeSelf || BackButtonHandler.IsFBInvitePopUpActive);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void FailedLoginShowsFailedPopUpAndLeavesNotification_SecondLoginSaysOK()
+	{
+		FBPopUpController fb = Load();
+		FBNotificationHandler note = MainScene.Get<FBNotificationHandler>();
+		fb.ShowFBPopUp();
+		Login(fb, false);
+		Assert.False(fb._LoadingOverlay.activeSelf || fb._LoginSuccessPopUp.activeSelf);
+		Assert.True(fb._LoginFailedPopUp.activeSelf && BackButtonHandler.IsFBFailedPopUpActive);
+		Assert.True(note._FBLogin.activeSelf);
+		Assert.False(note._FBInvite.activeSelf);
+		Back();
+		Assert.False(fb._LoginFailedPopUp.activeSelf || BackButtonHandler.IsFBFailedPopUpActive);
+
+		Login(fb, true);
+		Login(fb, true); // already logged in: nothing to unlock
+		Assert.Equal("OK", fb._ButtonText.text);
+		Assert.False(fb._SwamijiImage.activeSelf);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void WithRoboBheemBought_NotLoggedIn_GoesStraightToLogin()
+	{
+		FBPopUpController fb = Load(() => NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.TRON_BHEEM, (int)CharacterStatus.BOUGHT));
+		fb.ShowFBPopUp();
+		Assert.False(fb._LoginPopUp.activeSelf);
+		Assert.True(fb._LoadingOverlay.activeSelf);
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(fb._LoginFailedPopUp.activeSelf);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void NotificationFollowsGameOverStatusAndOpensFBPopUp()
+	{
+		FBPopUpController fb = Load();
+		FBNotificationHandler note = MainScene.Get<FBNotificationHandler>();
+		GameOverManager gom = GameOverManager._Instance;
+		gom.SetGameOverScreen(true);
+		Assert.False(Interactable(note._FBLogin));
+		gom._NotifyButtonStatus(true);
+		Assert.True(Interactable(note._FBLogin));
+		MainScene.Get<NotificationHandler>().NotificationClicked();
+		Assert.True(fb._LoginPopUp.activeSelf);
+
+		Login(fb, true);
+		gom._NotifyButtonStatus(false); // now only the invite buttons follow
+		Assert.False(Interactable(note._FBInvite));
+		Assert.True(Interactable(note._FBLogin));
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void Job26_VectorAdShowsAndReportsCompletion()
+	{
+		Load();
+		VectorADHandler ad = MainScene.Get<VectorADHandler>();
+		var answers = new System.Collections.Generic.List<bool>();
+		VectorADHandler.ShowAd(answers.Add);
+		EngineHost.RunFrames(2);
+		Assert.True(ad._ADSpaceRef.activeSelf && ad._ADCanvasRef.activeSelf && MainScene.ADCamera.gameObject.activeSelf);
+		Assert.Equal(1, ad._ADSpaceRef.transform.childCount);
+		Assert.False(MainScene.GameCamera.enabled || MainScene.BackgroundCamera.enabled || ad._BtnCloseRef.activeSelf);
+		Assert.True(VectorADHandler.IsADPlaying && BackButtonHandler.IsVectorAdActive);
+		ad.OnCloseClicked(); // closed before the ad completed
+		Assert.Equal(new[] { false }, answers);
+		Assert.True(MainScene.GameCamera.enabled && MainScene.BackgroundCamera.enabled);
+		Assert.False(ad._ADSpaceRef.activeSelf || MainScene.ADCamera.gameObject.activeSelf || BackButtonHandler.IsVectorAdActive);
+
+		VectorADHandler.ShowAd(answers.Add); // the bundle is loaded once
+		Assert.Equal(1, ad._ADSpaceRef.transform.childCount);
+		Assert.Single(EngineHost.Log, l => l.EndsWith("vectorad_android"));
+		ad._ADCanvasRef.GetComponent<VectorADTimeoutFlag>().OnAnimComplete();
+		Assert.True(ad._BtnCloseRef.activeSelf);
+		ad._BtnCloseRef.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(new[] { false, true }, answers);
+		Assert.True(MainScene.GameCamera.enabled && MainScene.BackgroundCamera.enabled);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void VectorAdInstallLinkCompletesAndReturningClosesIt_NoHandlerDoesNothing()
+	{
+		Load();
+		bool? answer = null;
+		VectorADHandler.ShowAd(b => answer = b);
+		EngineHost.RunFrames(2);
+		VectorADHandler.GoToADLink("https://play.google.com/store/apps/details?id=x");
+		Assert.Contains("https://play.google.com/store/apps/details?id=x", EngineHost.OpenedUrls);
+		EngineHost.SetFocus(true);
+		Assert.True(answer);
+		Assert.True(MainScene.GameCamera.enabled);
+		EngineHost.RunSeconds(1.2f);
+		Assert.False(VectorADHandler.IsADPlaying);
+
+		EngineHost.Reset();
+		EngineHost.LoadScene(() => new GameObject("Empty"));
+		answer = null;
+		VectorADHandler.ShowAd(b => answer = b);
+		EngineHost.RunFrames(2);
+		Assert.Null(answer);
+		Assert.False(VectorADHandler.IsReady());
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void Job27_BackClosesOpenScreenThenTogglesQuitPopUp()
+	{
+		Load();
+		GameObject quit = MainScene.Get<ClosePopUpHanlder>()._ClosePopUp;
+		Assert.True(BackButtonHandler.IsDailyRewardsScreenActive);
+		Back(); // the daily rewards screen closes through its action
+		Assert.False(BackButtonHandler.IsDailyRewardsScreenActive || quit.activeSelf);
+		Back();
+		Assert.True(quit.activeSelf);
+		Back(); // pressed again: toggles off
+		Assert.False(quit.activeSelf);
+		Back();
+		MainScene.Get<ClosePopUpHanlder>().DontQuitGame();
+		Assert.False(quit.activeSelf || EngineHost.QuitRequested);
+		Back();
+		quit.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+		Assert.True(EngineHost.QuitRequested);
+		Scene.NoExceptions();
+	}
+
+	[Fact]
+	public void BackClosesFBPopUpsInOrderBeforeQuit()
+	{
+		FBPopUpController fb = Load();
+		BackButtonHandler.IsDailyRewardsScreenActive = false;
+		fb.ShowFBPopUp();
+		Login(fb, false);
+		Login(fb, true);
+		fb.ShowFBPopUp();
+		Assert.True(fb._LoginSuccessPopUp.activeSelf && fb._LoginFailedPopUp.activeSelf && fb._InvitePopUp.activeSelf);
+		Back();
+		Assert.False(fb._LoginSuccessPopUp.activeSelf);
+		Assert.True(fb._LoginFailedPopUp.activeSelf);
+		Back();
+		Assert.False(fb._LoginFailedPopUp.activeSelf);
+		Assert.True(fb._InvitePopUp.activeSelf);
+		Back();
+		Assert.False(fb._InvitePopUp.activeSelf || MainScene.Get<ClosePopUpHanlder>()._ClosePopUp.activeSelf);
+		Back();
+		Assert.True(MainScene.Get<ClosePopUpHanlder>()._ClosePopUp.activeSelf);
+		Scene.NoExceptions();
+	}
+}
