@@ -82,7 +82,7 @@ public class BobbleTests
 			Assert.Matches("^[0-9a-f]{16}$", _cb.id);
 			Assert.True(File.Exists(_cb.path));
 			Assert.Equal("female", _cb.gender);
-			Assert.Contains(EngineHost.Log, l => l.StartsWith("[Bobble] Head (female) " + _cb.id));
+			Assert.Contains(Scene.Log, l => l.StartsWith("[Bobble] Head (female) " + _cb.id));
 			EngineHost.RunFrames(1, 16f);
 			Assert.Equal(1, _cb.n);
 			// The 256x320 crop frame at 480/576 pixels a unit, even sides, turned a quarter: 266x212

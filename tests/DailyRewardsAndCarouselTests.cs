@@ -177,7 +177,7 @@ public class DailyRewardsAndCarouselTests
 		Assert.Equal(6, PlayerPrefs.GetInt(Claimed));
 		UntilScheduled(1);
 		Assert.Empty(UnityBridge.Scheduled);
-		Assert.Contains(EngineHost.Log, l => l.Contains("D7 and later"));
+		Assert.Contains(Scene.Log, l => l.Contains("D7 and later"));
 
 		// the next day: all claimed, the player is switched back to Barfila, no forced mode
 		dr = Load(() => { Days(6, 6, 1)(); NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.RAJNI, (int)CharacterStatus.SELECTED); });

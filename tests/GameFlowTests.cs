@@ -68,7 +68,7 @@ public class GameFlowTests
 		Assert.Equal(sessions + 1, Pref("GameSession"));
 		Assert.Equal(25f, cam.orthographicSize);    // the run's framing: the player on the ground
 		Assert.Equal(PlayableCharacter.BARFILA_BHEEM, NewStoreManager.GetSelectedPlayableCharacter());
-		Assert.Contains(EngineHost.Log, l => l.Contains("Progression Start"));   // the tutorial's first-play action
+		Assert.Contains(Scene.Log, l => l.Contains("Progression Start"));   // the tutorial's first-play action
 		Scene.NoExceptions();
 	}
 

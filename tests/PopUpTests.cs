@@ -42,7 +42,7 @@ public class PopUpTests
 		EngineHost.RunFrames(3);
 		Assert.False(fb._LoginPopUp.activeSelf || BackButtonHandler.IsFBLoginPopUpActive || fb._LoadingOverlay.activeSelf);
 		Assert.True(MainScene.Get<InternetConnectionHandler>()._NoInternetPopUp.activeSelf);
-		Assert.DoesNotContain(EngineHost.Log, l => l.Contains("[FB] Login started"));
+		Assert.DoesNotContain(Scene.Log, l => l.Contains("[FB] Login started"));
 
 		EngineHost.InternetReachable = true;
 		fb.ShowFBPopUp();
@@ -60,7 +60,7 @@ public class PopUpTests
 		fb.ShowFBPopUp();
 		Assert.True(fb._InvitePopUp.activeSelf && BackButtonHandler.IsFBInvitePopUpActive);
 		fb.InviteFriends();
-		Assert.Contains(EngineHost.Log, l => l.Contains("InviteFBFriends"));
+		Assert.Contains(Scene.Log, l => l.Contains("InviteFBFriends"));
 		Back();
 		Assert.False(fb._InvitePopUp.activeSelf || BackButtonHandler.IsFBInvitePopUpActive);
 		Scene.NoExceptions();
@@ -138,7 +138,7 @@ public class PopUpTests
 
 		VectorADHandler.ShowAd(answers.Add); // the bundle is loaded once
 		Assert.Equal(1, ad._ADSpaceRef.transform.childCount);
-		Assert.Single(EngineHost.Log, l => l.EndsWith("vectorad_android"));
+		Assert.Single(Scene.Log, l => l.EndsWith("vectorad_android"));
 		ad._ADCanvasRef.GetComponent<VectorADTimeoutFlag>().OnAnimComplete();
 		Assert.True(ad._BtnCloseRef.activeSelf);
 		ad._BtnCloseRef.GetComponent<Button>().onClick.Invoke();

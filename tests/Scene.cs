@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +13,8 @@ public static class Scene
 {
 	public static string Load(Action beforeLoad = null, int frames = 3)
 	{
+		// The last scene's worker tasks end before it goes, so that none reaches into the new one
+		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
 		EngineHost.Reset();
 		string dir = Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
 		EngineHost.PersistentDataPath = dir;
@@ -19,8 +24,14 @@ public static class Scene
 		return dir;
 	}
 
+	// A copy of the log: worker threads may log while a test reads it
+	public static List<string> Log
+	{
+		get { lock (EngineHost.Log) return new List<string>(EngineHost.Log); }
+	}
+
 	public static void NoExceptions()
 	{
-		Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
+		lock (EngineHost.Exceptions) Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
 	}
 }

@@ -97,7 +97,7 @@ public class ServicesTests : IDisposable
 		EngineHost.RunSeconds(5f, 0.25f);
 		Drain();
 		Assert.Equal(51, FileEvents(fp).Count);
-		Assert.Contains("Dropping event because the in memory cache is full!", EngineHost.Log);
+		Assert.Contains("Dropping event because the in memory cache is full!", Scene.Log);
 
 		// A file past its 20000 bytes gets nothing more; the cache is emptied all the same
 		Scene.Load(() => File.WriteAllText(Path.Combine(EngineHost.PersistentDataPath, "custom_analytics.log"), new string('x', 20001)));
@@ -105,7 +105,7 @@ public class ServicesTests : IDisposable
 		EngineHost.RunSeconds(5f, 0.25f);
 		Drain();
 		Assert.Equal(20001, new FileInfo(fp).Length);
-		Assert.Contains("Dropping events because the on disk cache is full!", EngineHost.Log);
+		Assert.Contains("Dropping events because the on disk cache is full!", Scene.Log);
 		Assert.Empty((ArrayList)typeof(CustomAnalytics).GetField("inMemoryCache", Any).GetValue(null));
 	}
 
@@ -116,7 +116,7 @@ public class ServicesTests : IDisposable
 		string fp = Path.Combine(Scene.Load(), "custom_analytics.log");
 		EngineHost.RunSeconds(15f, 0.25f);
 		Until(() => Got("/log/cbha.v1.log").Count == 1 && !File.Exists(fp));
-		Assert.Contains("Dropping events because there was an error on pushing them!", EngineHost.Log);
+		Assert.Contains("Dropping events because there was an error on pushing them!", Scene.Log);
 
 		B.Dispose(); // nothing listens there now: the request fails
 		fp = Path.Combine(Scene.Load(), "custom_analytics.log");
@@ -125,7 +125,7 @@ public class ServicesTests : IDisposable
 		Assert.True(File.Exists(fp));
 		EngineHost.RunSeconds(10f, 0.25f);
 		Until(() => !File.Exists(fp));
-		Assert.Contains("Exception while processing request. Dropping events!", EngineHost.Log);
+		Assert.Contains("Exception while processing request. Dropping events!", Scene.Log);
 	}
 
 	[Fact]
@@ -135,14 +135,14 @@ public class ServicesTests : IDisposable
 		GCMController gc = MainScene.Get<GCMController>();
 		BulavaClient.ReschedulePushNotification("day1", "Come back and ski!", 30);
 		BulavaClient.ReschedulePushNotification("day2", "Other", 60);
-		Assert.Contains("Request to schedule push came while another was in progress. Dropping.", EngineHost.Log);
+		Assert.Contains("Request to schedule push came while another was in progress. Dropping.", Scene.Log);
 		Until(() => Got("/bulava/registerBulava").Count == 1);
 		var body = Obj(Got("/bulava/registerBulava")[0].Body);
 		Assert.Equal((gc.TokenID(), gc.TokenDigest(), 30.0), ((string)body["tokenID"], (string)body["tokenDigest"], (double)body["minutesFromNow"]));
 		var gcm = Obj((string)body["gcmData"]);
 		Assert.Equal("Come back and ski!", gcm["subtitle"]);
 		Assert.Equal("day1", Obj((string)gcm["message"])["myTag"]);
-		Until(() => EngineHost.Log.Contains("Request for push notification completed with response code 200"));
+		Until(() => Scene.Log.Contains("Request for push notification completed with response code 200"));
 		EngineHost.RunFrames(3);
 		Assert.Single(Got("/bulava/registerBulava"));
 		Scene.NoExceptions();
@@ -191,7 +191,7 @@ public class ServicesTests : IDisposable
 
 		Scene.Load(() => File.WriteAllText(Path.Combine(EngineHost.PersistentDataPath, "push-prompts.json"), "{\"beforeTut\": [oops"), 5);
 		Assert.Null(Prompts("beforeTutPrompts"));
-		Assert.Contains(EngineHost.Log, l => l.StartsWith("Error parsing push-prompts.json"));
+		Assert.Contains(Scene.Log, l => l.StartsWith("Error parsing push-prompts.json"));
 	}
 
 	[Fact]
@@ -219,7 +219,7 @@ public class ServicesTests : IDisposable
 	public void UpdateInfo_NoCheck_StoreUrl_SavedImageAsSprite()
 	{
 		string dir = Scene.Load();
-		Assert.Contains("Not checking for update since it's a Nine Game Build", EngineHost.Log);
+		Assert.Contains("Not checking for update since it's a Nine Game Build", Scene.Log);
 		string url = "https://play.google.com/store/apps/details?id=com.pelvivex.cbhaalpha&hl=en";
 		Assert.Equal(url, VersionUpdateManager.GetAppStoreUrl());
 		MainScene.Get<RateAppController>().RateClicked();
