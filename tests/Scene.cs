@@ -16,6 +16,9 @@ public static class Scene
 		// The last scene's worker tasks end before it goes, so that none reaches into the new one
 		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
 		EngineHost.Reset();
+		// The game's uploads go to this machine only: a port where nothing listens, unless a test starts the backend stand-in
+		if (Environment.GetEnvironmentVariable("SKI_BACKEND_ADDRESS") == null)
+			Environment.SetEnvironmentVariable("SKI_BACKEND_ADDRESS", "127.0.0.1:1");
 		string dir = Path.Combine(Path.GetTempPath(), "ski-test-" + Guid.NewGuid().ToString("N"));
 		EngineHost.PersistentDataPath = dir;
 		if (beforeLoad != null) beforeLoad();
