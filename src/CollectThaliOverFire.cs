@@ -1,5 +1,3 @@
-using System;
-
 // Thalis count only when collected while the player is over fire
 public class CollectThaliOverFire : ITutorialMissionHandler
 {

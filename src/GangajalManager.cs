@@ -1,5 +1,3 @@
-using UnityEngine;
-
 // The boost (gangajal) count kept in prefs
 public class GangajalManager
 {

@@ -16,11 +16,6 @@ public class LaddooController : MonoBehaviour
         return ZPlayerPrefs.GetInt(TOTAL_LADDOOS);
     }
 
-    public static int GetLaddoosThisRun()
-    {
-        return _LaddoosThisRun;
-    }
-
     // Called by the run's collectibles
     public static void AddLaddoosThisRun(int count)
     {

@@ -1,14 +1,8 @@
-using UnityEngine;
-
 // Music and sound effects state (this build plays no audio)
 public class SoundManager {
 
     static string MUSIC_STATE = "MUSIC_STATE";
     static string SFX_STATE = "SFX_STATE";
-
-    // The music playing (BG_MUSIC or UI_MUSIC) and the last sound effect playing, if any
-    public static SoundEffects? _Music;
-    public static SoundEffects? _Effect;
 
     public static bool GetMusicState() {
         return !ZPlayerPrefs.HasKey(MUSIC_STATE) || ZPlayerPrefs.GetInt(MUSIC_STATE) == 1;
@@ -21,33 +15,18 @@ public class SoundManager {
     public static void SetMusic(bool on) {
         ZPlayerPrefs.SetInt(MUSIC_STATE, on ? 1 : 0);
         ZPlayerPrefs.Save();
-        if (!on) {
-            _Music = null;
-        }
     }
 
     public static void SetSFX(bool on) {
         ZPlayerPrefs.SetInt(SFX_STATE, on ? 1 : 0);
         ZPlayerPrefs.Save();
-        if (!on) {
-            _Effect = null;
-        }
     }
 
     public static void PlayEffect(SoundEffects effect) {
-        if (effect == SoundEffects.BG_MUSIC || effect == SoundEffects.UI_MUSIC) {
-            if (GetMusicState()) {
-                _Music = effect;
-            }
-        }
-        else if (GetSFXState()) {
-            _Effect = effect;
-        }
     }
 
     // Stops the sound effects; the music goes on
     public static void StopEffects() {
-        _Effect = null;
     }
 
     // A UI screen is up: the UI music plays

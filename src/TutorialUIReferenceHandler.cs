@@ -23,12 +23,6 @@ public class TutorialUIReferenceHandler : MonoBehaviour
 
     public Action _OnJumpPopupOkayCallback;
 
-    // the mount shown on the store's TV, and the one the store's mask points at
-    public MountType _TVMount;
-    public MountUpgradeType _TVMountUpgrade;
-    public MountType _StoreMaskMount;
-    public MountUpgradeType _StoreMaskMountUpgrade;
-
     void Awake()
     {
         _JumpTutorialPopupUIButton.onClick.AddListener( JumpPopupOkayClicked );
@@ -73,15 +67,12 @@ public class TutorialUIReferenceHandler : MonoBehaviour
         b.onClick.AddListener( FindObjectOfType<TutorialModeManager>().RankupSceneButtonClicked );
     }
 
+    // the mount shown on the store's TV, and the one the store's mask points at: art only, nothing to do here
     public void AddMountAnimationToTV( MountType mount, MountUpgradeType upgrade )
     {
-        _TVMount = mount;
-        _TVMountUpgrade = upgrade;
     }
 
     public void IntializeStoreScreenMask( MountType mount, MountUpgradeType upgrade )
     {
-        _StoreMaskMount = mount;
-        _StoreMaskMountUpgrade = upgrade;
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 public class WordCollectionMission : ITutorialMissionHandler
 {
     TutorialMissionInfo _tutMissionInfo;

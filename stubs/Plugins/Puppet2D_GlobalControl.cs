@@ -4,5 +4,4 @@ using UnityEngine;
 public class Puppet2D_GlobalControl : MonoBehaviour
 {
 	public string _SortingLayerName = "Default";
-	public int _SortingOrder;
 }

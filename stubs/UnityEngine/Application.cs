@@ -6,9 +6,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum ScreenOrientation { LandscapeLeft }
 
 	public static class Application
 	{
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
 		public static string version => "1.0";
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static NetworkReachability internetReachability =>
 			EngineHost.InternetReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 		public static void OpenURL(string url)
@@ -54,7 +52,6 @@ namespace UnityEngine
 	{
 		public static int width => EngineHost.ScreenWidth;
 		public static int height => EngineHost.ScreenHeight;
-		public static float dpi => 320f;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 	}
 }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (lifecycle, coroutines): not Unity.
 using System;
 using System.Collections;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,8 +11,6 @@ namespace UnityEngine
 
 		public GameObject gameObject => _go;
 		public Transform transform => _go?.transform;
-		public string tag { get => _go.tag; set => _go.tag = value; }
-		public bool CompareTag(string t) => _go.tag == t;
 		internal virtual bool Enabled => true;
 
 		// Sends Awake / OnEnable / OnDisable as the object's state now asks (deferred while a scene is built).
@@ -34,13 +31,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component GetComponent(Type type) => _go.GetComponent(type);
-		public T[] GetComponents<T>() => _go.GetComponents<T>();
-		public Component[] GetComponents(Type type) => _go.GetComponents(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => _go.GetComponentInChildren(type, includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _go.GetComponentsInChildren(type, includeInactive);
 	}
 
 	public class Behaviour : Component
@@ -63,7 +54,6 @@ namespace UnityEngine
 			}
 			return Coroutine.Start(this, routine);
 		}
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in EngineHost._coroutines.ToArray()) if (c._owner == this && c._root == routine) c.Stop(); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine._owner == this) routine.Stop(); }
 		public void StopAllCoroutines() => EngineHost.StopCoroutines(this);
 	}

@@ -5,12 +5,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour _owner;
-		internal IEnumerator _root;
 		internal bool _done;
 		internal object _wait;
 		internal double _until;
@@ -19,7 +16,7 @@ namespace UnityEngine
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { _owner = owner, _root = routine };
+			var c = new Coroutine { _owner = owner };
 			c._stack.Push(routine);
 			EngineHost._coroutines.Add(c);
 			c.Step();
@@ -62,13 +59,13 @@ namespace UnityEngine
 		internal void Stop() { _done = true; EngineHost._coroutines.Remove(this); }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float _seconds;
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{

@@ -18,10 +18,8 @@ namespace UnityEngine
 		static readonly ConcurrentQueue<Action> _posted = new ConcurrentQueue<Action>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static int _suspend, _frame;
-		internal static double _time, _unscaledTime;
+		internal static double _time;
 		internal static float _dt, _unscaledDt, _smoothDt, _timeScale = 1f;
-		static Action _lastBuild;
-		static bool _reloadScene;
 		static string _persistent;
 
 		public static readonly List<string> Log = new List<string>();
@@ -46,9 +44,7 @@ namespace UnityEngine
 		// Destroys the current scene, runs build, then sends Awake/OnEnable in creation order to what it made.
 		public static void LoadScene(Action build)
 		{
-			_lastBuild = build;
-			_reloadScene = false;
-			foreach (GameObject g in _objects.Where(o => o.transform._parent == null && !o._dontDestroy).ToList()) Object.DestroyNow(g);
+			foreach (GameObject g in _objects.Where(o => o.transform._parent == null).ToList()) Object.DestroyNow(g);
 			_suspend++;
 			try { build(); }
 			finally { _suspend--; }
@@ -68,7 +64,7 @@ namespace UnityEngine
 			_frame++;
 			_unscaledDt = dt; _dt = dt * _timeScale;
 			_smoothDt = _frame == 1 ? _dt : _smoothDt * 0.8f + _dt * 0.2f;
-			_time += _dt; _unscaledTime += dt;
+			_time += _dt;
 			Input.BeginFrame();
 			foreach (Component c in _components.ToList())
 				if (c._isOn && !c._started && !c._destroyed) { c._started = true; Send(c, "Start"); }
@@ -82,7 +78,6 @@ namespace UnityEngine
 				if (!c._done && c._wait is WaitForEndOfFrame) c.Step();
 			DestroyDue();
 			Input.EndFrame();
-			if (_reloadScene) LoadScene(_lastBuild);
 		}
 
 		static void Each(string message)
@@ -98,7 +93,6 @@ namespace UnityEngine
 		}
 
 		public static void SetMouseButton(int button, bool down) => Input._held[button] = down;
-		public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
 		public static void PressBack() => Input._backPending = true;
 
 		// Queues an action for the main loop's next frame (thread-safe), as plug-ins hand back their callbacks.
@@ -110,16 +104,13 @@ namespace UnityEngine
 			_objects.Clear(); _components.Clear(); _coroutines.Clear(); _toDestroy.Clear();
 			while (_posted.TryDequeue(out _)) { }
 			PlayerPrefs._loaded = false;
-			_frame = 0; _time = _unscaledTime = 0; _dt = _unscaledDt = _smoothDt = 0; _timeScale = 1f;
-			_lastBuild = null; _reloadScene = false;
+			_frame = 0; _time = 0; _dt = _unscaledDt = _smoothDt = 0; _timeScale = 1f;
 			QuitRequested = false; InternetReachable = true;
 			Input.Clear();
 			lock (Log) Log.Clear();
 			lock (Exceptions) Exceptions.Clear();
 			OpenedUrls.Clear();
 		}
-
-		internal static void ReloadScene() { if (_lastBuild != null) _reloadScene = true; }
 
 		internal static void QueueDestroy(Object obj, float t) => _toDestroy.Add((obj, _time + t));
 

@@ -8,12 +8,11 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> _components = new List<Component>();
-		internal bool _activeSelf = true, _dontDestroy;
+		internal bool _activeSelf = true;
 		Transform _transform;
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public bool activeSelf => _activeSelf;
 		public bool activeInHierarchy => !_destroyed && _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
-		public bool CompareTag(string t) => tag == t;
 
 		public void SetActive(bool value)
 		{
@@ -70,8 +68,7 @@ namespace UnityEngine
 			}
 			if (required)
 				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-					foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-						if (t != null && GetComponent(t) == null) AddInternal(t, true);
+					if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddInternal(rc.m_Type0, true);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c._go = this;
 			_components.Add(c);
@@ -82,12 +79,8 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
 		public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
-		public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-		public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => InChildren(includeInactive).OfType<T>().ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
 
 		IEnumerable<Component> InChildren(bool includeInactive)
 		{

@@ -10,20 +10,14 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int _nextId;
 		internal string _name = "";
 		internal bool _destroyed;
-		readonly int _id = System.Threading.Interlocked.Increment(ref _nextId);
 
 		public string name
 		{
 			get => this is Component c && c.gameObject != null ? c.gameObject._name : _name;
 			set { if (this is Component c && c.gameObject != null) c.gameObject._name = value; else _name = value; }
 		}
-		public int GetInstanceID() => _id;
-		public override string ToString() => name + " (" + GetType().FullName + ")";
-		public override bool Equals(object o) => ReferenceEquals(this, o);
-		public override int GetHashCode() => _id;
 
 		static bool IsNull(Object o) => ReferenceEquals(o, null) || o._destroyed;
 		public static implicit operator bool(Object o) => !IsNull(o);
@@ -37,11 +31,6 @@ namespace UnityEngine
 		// Destroy happens at the end of the frame (or after t seconds of scaled time), as in Unity.
 		public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) EngineHost.QueueDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { if (!IsNull(obj)) DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			GameObject g = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (g != null) g.transform.root.gameObject._dontDestroy = true;
-		}
 
 		internal static void DestroyNow(Object obj)
 		{
@@ -71,16 +60,8 @@ namespace UnityEngine
 			else obj._destroyed = true;
 		}
 
-		public static Object Instantiate(Object original) => Clone(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone(original, parent, worldPositionStays, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, true, (position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, true, (position, rotation));
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, (position, rotation));
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, true, (position, rotation));
 
 		static Object Clone(Object original, Transform parent, bool stays, (Vector3, Quaternion)? at)
 		{
@@ -186,7 +167,6 @@ namespace UnityEngine
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) => Live(type).FirstOrDefault();
 		public static T[] FindObjectsOfType<T>() where T : Object => Live(typeof(T)).Cast<T>().ToArray();
-		public static Object[] FindObjectsOfType(Type type) => Live(type).ToArray();
 
 		static IEnumerable<Object> Live(Type type)
 		{

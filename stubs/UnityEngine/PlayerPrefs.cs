@@ -8,7 +8,7 @@ namespace UnityEngine
 {
 	public static class PlayerPrefs
 	{
-		// key -> [type ("i", "f" or "s"), value]
+		// key -> [type ("i" or "s"), value]
 		static Dictionary<string, string[]> _prefs = new Dictionary<string, string[]>();
 		internal static bool _loaded;
 		static readonly object _lock = new object();
@@ -31,14 +31,11 @@ namespace UnityEngine
 		static string Get(string key, string type) { lock (_lock) return Prefs.TryGetValue(key, out var v) && v[0] == type ? v[1] : null; }
 
 		public static void SetInt(string key, int value) => Set(key, "i", value.ToString(CultureInfo.InvariantCulture));
-		public static void SetFloat(string key, float value) => Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture));
 		public static void SetString(string key, string value) => Set(key, "s", value ?? "");
 		public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, "i"); return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture); }
-		public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, "f"); return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string defaultValue = "") => Get(key, "s") ?? defaultValue;
 		public static bool HasKey(string key) { lock (_lock) return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { lock (_lock) Prefs.Remove(key); }
-		public static void DeleteAll() { lock (_lock) Prefs.Clear(); }
 		public static void Save() { lock (_lock) File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs)); }
 	}
 }

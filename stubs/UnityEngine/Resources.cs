@@ -9,8 +9,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] _bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { _bytes = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes, string name) { _bytes = bytes; _name = name; }
 		public byte[] bytes => (byte[])_bytes.Clone();
 		public string text => new UTF8Encoding(false).GetString(_bytes).TrimStart('\uFEFF');
@@ -20,7 +18,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static Object Load(string path) => Load(path, typeof(Object));
 
 		// Any file under data/Resources whose path without its extension is `path`.
 		public static Object Load(string path, Type type)

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component, IEnumerable
 	{
@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal Transform() { }
 
 		public Transform parent { get => _parent; set => SetParent(value, true); }
-		public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount => _children.Count;
 		public Transform GetChild(int index) => _children[index];
 		public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
@@ -79,7 +78,6 @@ namespace UnityEngine
 			get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
 			set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
 		public Vector3 TransformPoint(Vector3 p)
@@ -96,13 +94,6 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
 		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -125,19 +116,11 @@ namespace UnityEngine
 			set { Vector2 a = AnchorRef; _localPosition = new Vector3(value.x + a.x, value.y + a.y, _localPosition.z); }
 		}
 		public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-		public Vector2 pivot { get => _pivot; set => _pivot = value; }
-		public Vector2 anchorMin => new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax => new Vector2(0.5f, 0.5f);
 		public Rect rect => new Rect(-_sizeDelta.x * _pivot.x, -_sizeDelta.y * _pivot.y, _sizeDelta.x, _sizeDelta.y);
 		public Vector2 offsetMin
 		{
 			get => anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
 			set { Vector2 d = value - offsetMin; _sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - _pivot); }
-		}
-		public Vector2 offsetMax
-		{
-			get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
-			set { Vector2 d = value - offsetMax; _sizeDelta += d; anchoredPosition += Vector2.Scale(d, _pivot); }
 		}
 
 		// Bottom-left, top-left, top-right, bottom-right, through the parents' positions, rotations and scales.

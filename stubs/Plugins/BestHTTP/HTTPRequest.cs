@@ -10,9 +10,9 @@ using Org.BouncyCastle.Asn1.X509;
 
 namespace BestHTTP
 {
-	public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+	public enum HTTPMethods { Get, Post }
 
-	public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
+	public enum HTTPRequestStates { Queued, Processing, Finished, Error, ConnectionTimedOut, TimedOut }
 
 	public delegate void OnRequestFinishedDelegate(HTTPRequest req, HTTPResponse resp);
 

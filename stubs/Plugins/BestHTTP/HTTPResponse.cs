@@ -6,7 +6,6 @@ namespace BestHTTP
 	public class HTTPResponse
 	{
 		public int StatusCode { get; }
-		public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
 		public byte[] Data { get; }
 		public string DataAsText => Encoding.UTF8.GetString(Data);
 

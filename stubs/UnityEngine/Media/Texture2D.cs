@@ -7,7 +7,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -24,13 +24,11 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{
-			format = textureFormat;
 			Resize(width, height);
 		}
 
 		public override int width { get { return w; } }
 		public override int height { get { return h; } }
-		public TextureFormat format { get; private set; }
 
 		public bool Resize(int width, int height)
 		{
@@ -47,14 +45,6 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = color;
-		}
-
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * w - 0.5f, fy = v * h - 0.5f;
-			int x = (int)Math.Floor(fx), y = (int)Math.Floor(fy);
-			float tx = fx - x, ty = fy - y;
-			return Color.Lerp(Color.Lerp(GetPixel(x, y), GetPixel(x + 1, y), tx), Color.Lerp(GetPixel(x, y + 1), GetPixel(x + 1, y + 1), tx), ty);
 		}
 
 		public Color[] GetPixels() { return GetPixels(0, 0, w, h); }
@@ -77,11 +67,7 @@ namespace UnityEngine
 			for (int j = 0; j < blockHeight; j++) Array.Copy(colors, j * blockWidth, px, (y + j) * w + x, blockWidth);
 		}
 
-		public Color32[] GetPixels32() { return Array.ConvertAll(px, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
-
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
 		// PNG or JPG bytes; the texture takes the picture's size. False (texture unchanged) when unreadable.
 		public bool LoadImage(byte[] data)
@@ -124,8 +110,6 @@ namespace UnityEngine
 		{
 			using (var img = ToImage()) using (var ms = new MemoryStream()) { img.SaveAsPng(ms); return ms.ToArray(); }
 		}
-
-		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 
 		public byte[] EncodeToJPG(int quality)
 		{

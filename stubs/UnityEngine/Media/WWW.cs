@@ -7,19 +7,16 @@ namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
 		public AssetBundle assetBundle { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public override bool keepWaiting { get { return !isDone; } }
 
 		// Reads a local file (path or file:// URL) at once; anything else answers an error.
 		public WWW(string url)
 		{
-			this.url = url;
 			string path = url ?? "";
 			if (path.StartsWith("file://")) path = path.Substring(7);
 			if (path.Contains("://")) error = "WWW: only local files can be read here: " + url;
@@ -56,9 +53,5 @@ namespace UnityEngine
 		{
 			return Contains(assetName) ? new GameObject(Path.GetFileNameWithoutExtension(assetName)) : null;
 		}
-
-		public T LoadAsset<T>(string assetName) where T : Object { return LoadAsset(assetName) as T; }
-
-		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }

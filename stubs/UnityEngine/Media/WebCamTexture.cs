@@ -27,13 +27,9 @@ namespace UnityEngine
 			get { return LoadPicture() == null ? new WebCamDevice[0] : new[] { new WebCamDevice { name = CameraName, isFrontFacing = true } }; }
 		}
 
-		public WebCamTexture() : this(CameraName) { }
 		public WebCamTexture(string deviceName) { this.deviceName = deviceName; }
 
 		public string deviceName { get; set; }
-		public bool isPlaying { get; private set; }
-		public bool didUpdateThisFrame { get { return isPlaying; } }
-		public int videoRotationAngle { get { return 0; } }
 		public bool videoVerticallyMirrored { get { return false; } }
 
 		// Unity reports 16x16 until the camera has started.
@@ -44,14 +40,11 @@ namespace UnityEngine
 		{
 			if (deviceName != CameraName) { Debug.LogError("WebCamTexture: no camera named " + deviceName); return; }
 			frame = frame ?? LoadPicture();
-			isPlaying = frame != null;
 		}
-		public void Pause() { isPlaying = false; }
-		public void Stop() { isPlaying = false; }
+		public void Pause() { }
+		public void Stop() { }
 
 		Texture2D Frame { get { return frame ?? new Texture2D(16, 16); } }
 		public Color GetPixel(int x, int y) { return Frame.GetPixel(x, y); }
-		public Color[] GetPixels() { return Frame.GetPixels(); }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) { return Frame.GetPixels(x, y, blockWidth, blockHeight); }
 	}
 }

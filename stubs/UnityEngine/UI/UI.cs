@@ -7,54 +7,42 @@ namespace UnityEngine
 	public class CanvasGroup : Behaviour
 	{
 		public float alpha = 1f;
-		public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
+		public bool interactable = true, blocksRaycasts = true;
 	}
 
 	public class Canvas : Behaviour
 	{
-		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public bool overrideSorting;
 		public Camera worldCamera;
 	}
 }
 
 namespace UnityEngine.UI
 {
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
 		public Color color = Color.white;
-		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return GetComponent<RectTransform>(); } }
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public string text = "";
-		public int fontSize = 14;
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
-		float _fill = 1f;
 		public Sprite sprite;
-		public bool preserveAspect;
-		public float fillAmount { get { return _fill; } set { _fill = Mathf.Clamp01(value); } }
 	}
 
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		public Texture texture;
-		public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
 	}
 
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
 		public Graphic targetGraphic;
-		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public bool IsInteractable() { return interactable && enabled; }
 	}
 
@@ -72,15 +60,13 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+	public class ScrollRect : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		public RectTransform content;
 		public bool horizontal = true, vertical = true, inertia = true;
 		public float decelerationRate = 0.135f;
 		public Vector2 velocity;
 		bool dragging;
-
-		public void StopMovement() { velocity = Vector2.zero; }
 
 		public void OnBeginDrag(PointerEventData eventData) { velocity = Vector2.zero; dragging = true; }
 		public void OnDrag(PointerEventData eventData)
