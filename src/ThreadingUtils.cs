@@ -19,7 +19,8 @@ public class ThreadingUtils : MonoBehaviour {
     // Runs the tasks one after another on a worker thread
     public static void RunOnBackgroundQueue(ThreadedTask task) {
         lock (_lock) {
-            _backgroundQueue = _backgroundQueue.ContinueWith(t => Run(task), TaskScheduler.Default);
+            _backgroundQueue = _backgroundQueue.ContinueWith(t => Run(task), System.Threading.CancellationToken.None,
+                TaskContinuationOptions.LongRunning, TaskScheduler.Default);
         }
     }
 

@@ -162,7 +162,7 @@ public class PopUpTests
 		EngineHost.RunSeconds(1.2f);
 		Assert.False(VectorADHandler.IsADPlaying);
 
-		EngineHost.Reset();
+		Scene.Reset();
 		EngineHost.LoadScene(() => new GameObject("Empty"));
 		answer = null;
 		VectorADHandler.ShowAd(b => answer = b);

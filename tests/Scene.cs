@@ -13,9 +13,7 @@ public static class Scene
 {
 	public static string Load(Action beforeLoad = null, int frames = 3)
 	{
-		// The last scene's worker tasks end before it goes, so that none reaches into the new one
-		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
-		EngineHost.Reset();
+		Reset();
 		// The game's uploads go to this machine only: a port where nothing listens, unless a test starts the backend stand-in
 		if (Environment.GetEnvironmentVariable("SKI_BACKEND_ADDRESS") == null)
 			Environment.SetEnvironmentVariable("SKI_BACKEND_ADDRESS", "127.0.0.1:1");
@@ -25,6 +23,13 @@ public static class Scene
 		EngineHost.LoadScene(MainScene.Build);
 		EngineHost.RunFrames(frames);
 		return dir;
+	}
+
+	// Ends the scene once its worker tasks are done, so that none reaches into the next one
+	public static void Reset()
+	{
+		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
+		EngineHost.Reset();
 	}
 
 	// A copy of the log: worker threads may log while a test reads it
