@@ -7,12 +7,26 @@ public class ThaliCollectionMission : ITutorialMissionHandler
     TutorialModeManager _tutManagerRef;
     bool _missionActive;
     ItemCheckPanel _checkPanelRef;
+    string _gaMissionName;
 
 
     public ThaliCollectionMission( TutorialModeManager tutManagerRef )
+        : this( tutManagerRef, tutManagerRef._TutUI._LaddooCheckPanel, "thali" )
+    {
+    }
+
+    // A thali mission with its own check panel and analytics name
+    protected ThaliCollectionMission( TutorialModeManager tutManagerRef, ItemCheckPanel checkPanelRef, string gaMissionName )
     {
         _tutManagerRef = tutManagerRef;
-        _checkPanelRef = tutManagerRef._TutUI._LaddooCheckPanel;
+        _checkPanelRef = checkPanelRef;
+        _gaMissionName = gaMissionName;
+    }
+
+    // Whether the thali just collected counts for the mission
+    protected virtual bool CountsThali()
+    {
+        return true;
     }
     public void StartMission( TutorialMissionInfo tutMissionInfo )
 	{
@@ -32,7 +46,7 @@ public class ThaliCollectionMission : ITutorialMissionHandler
         _checkPanelRef.Reset();
         _checkPanelRef.gameObject.SetActive( true );
 
-        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, _tutManagerRef._GATutWorld, "thali");
+        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Start, _tutManagerRef._GATutWorld, _gaMissionName);
 	}
 
     private void UpdateMissionText( string t )
@@ -67,6 +81,11 @@ public class ThaliCollectionMission : ITutorialMissionHandler
             return;
         }
 
+        if( !CountsThali() )
+        {
+            return;
+        }
+
         _thalisCollected--;
         _checkPanelRef.CheckItem( _tutMissionInfo._Count - _thalisCollected );
 
@@ -83,6 +102,6 @@ public class ThaliCollectionMission : ITutorialMissionHandler
         _tutManagerRef._CurrentActiveCheckPanel = _checkPanelRef;
         _tutManagerRef.EndMission();
 
-        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, _tutManagerRef._GATutWorld, "thali");
+        GameAnalyticsSDK.GameAnalytics.NewProgressionEvent(GameAnalyticsSDK.GAProgressionStatus.Complete, _tutManagerRef._GATutWorld, _gaMissionName);
     }
 }
