@@ -28,8 +28,14 @@ public static class Scene
 	// Ends the scene once its worker tasks are done, so that none reaches into the next one
 	public static void Reset()
 	{
-		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
+		WaitForWorker();
 		EngineHost.Reset();
+	}
+
+	// Waits for what ThreadingUtils' background queue holds so far
+	public static void WaitForWorker()
+	{
+		((Task)typeof(ThreadingUtils).GetField("_backgroundQueue", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Wait();
 	}
 
 	// A copy of the log: worker threads may log while a test reads it

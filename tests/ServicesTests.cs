@@ -26,7 +26,7 @@ public class ServicesTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("SKI_BACKEND_ADDRESS", B.Address);
 		// The events cache is static: start it empty, as a fresh process does
-		Drain();
+		Scene.WaitForWorker();
 		((ArrayList)typeof(CustomAnalytics).GetField("inMemoryCache", Any).GetValue(null)).Clear();
 	}
 
@@ -40,14 +40,6 @@ public class ServicesTests : IDisposable
 	{
 		for (int i = 0; i < 400 && !ok(); i++) { Thread.Sleep(10); EngineHost.RunFrames(1, 0.01f); }
 		Assert.True(ok());
-	}
-
-	// Waits for what the background queue holds so far
-	static void Drain()
-	{
-		bool done = false;
-		ThreadingUtils.RunOnBackgroundQueue(() => done = true);
-		for (int i = 0; i < 400 && !done; i++) Thread.Sleep(5);
 	}
 
 	static Dictionary<string, object> Obj(string json) => (Dictionary<string, object>)Json.Decode(json);
@@ -64,10 +56,10 @@ public class ServicesTests : IDisposable
 		MainScene.Get<GameManager>().OpenShopButtonClick();
 		CustomAnalytics.LogCatActLab("test", "act");
 		EngineHost.RunSeconds(4.5f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		Assert.False(File.Exists(fp));
 		EngineHost.RunSeconds(0.5f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		var events = FileEvents(fp);
 		Assert.Contains(events, e => (string)e["act"] == "launch" && (string)e["cat"] == "lifecycle");
 		var press = events.Single(e => (string)e["cat"] == "ButtonPress");
@@ -95,7 +87,7 @@ public class ServicesTests : IDisposable
 		string fp = Path.Combine(Scene.Load(), "custom_analytics.log");
 		for (int i = 0; i < 60; i++) CustomAnalytics.LogCatActLab("bulk", "e" + i);
 		EngineHost.RunSeconds(5f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		Assert.Equal(51, FileEvents(fp).Count);
 		Assert.Contains("Dropping event because the in memory cache is full!", Scene.Log);
 
@@ -103,7 +95,7 @@ public class ServicesTests : IDisposable
 		Scene.Load(() => File.WriteAllText(Path.Combine(EngineHost.PersistentDataPath, "custom_analytics.log"), new string('x', 20001)));
 		fp = Path.Combine(EngineHost.PersistentDataPath, "custom_analytics.log");
 		EngineHost.RunSeconds(5f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		Assert.Equal(20001, new FileInfo(fp).Length);
 		Assert.Contains("Dropping events because the on disk cache is full!", Scene.Log);
 		Assert.Empty((ArrayList)typeof(CustomAnalytics).GetField("inMemoryCache", Any).GetValue(null));
@@ -121,7 +113,7 @@ public class ServicesTests : IDisposable
 		B.Dispose(); // nothing listens there now: the request fails
 		fp = Path.Combine(Scene.Load(), "custom_analytics.log");
 		EngineHost.RunSeconds(5f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		Assert.True(File.Exists(fp));
 		EngineHost.RunSeconds(10f, 0.25f);
 		Until(() => !File.Exists(fp));
@@ -171,7 +163,7 @@ public class ServicesTests : IDisposable
 
 	static string[] Prompts(string field)
 	{
-		Drain();
+		Scene.WaitForWorker();
 		EngineHost.RunFrames(2);
 		return (string[])typeof(PushNotificationProxy).GetField(field, Any).GetValue(MainScene.Get<PushNotificationProxy>());
 	}
@@ -201,11 +193,11 @@ public class ServicesTests : IDisposable
 		string dir = Scene.Load(null, 0);
 		MainScene.Get<BootPromptUpdater>()._UpdateBootPromptsFromServer = true;
 		EngineHost.RunSeconds(14.75f, 0.25f);
-		Drain();
+		Scene.WaitForWorker();
 		Assert.Empty(Got("/ar/boot-prompts.txt"));
 		EngineHost.RunSeconds(0.5f, 0.25f);
 		Until(() => File.Exists(Path.Combine(dir, "boot-prompts.txt")));
-		Drain();
+		Scene.WaitForWorker();
 		Assert.Equal(file, File.ReadAllText(Path.Combine(dir, "boot-prompts.txt")));
 
 		dir = Scene.Load(); // the scene's setting: off
