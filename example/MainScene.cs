@@ -448,22 +448,23 @@ public static class MainScene
 		Btn("Close", boost._BuyMoreLaddoosPanel.transform, boost.ClosePopUpPanel);
 		boostButton.GetComponent<Button>().onClick.AddListener(() => { boost._BoostPanel.SetActive(true); boost.Initialize(); });
 
-		// Bobble heads: the selfie and gallery screens (their pictures seen turned, as the portrait camera gives them)
-		GameObject selfie = Panel("SelfieScreen", ui, false);
+		// Bobble heads: the selfie and gallery screens (their pictures seen turned, as the portrait camera gives them) and the end screen
+		MainBobbleScript bobble = Add<MainBobbleScript>("BobbleScreens", ui);
+		GameObject selfie = Panel("SelfieScreen", bobble.transform, false);
 		SelfieHelper sh = selfie.AddComponent<SelfieHelper>();
 		sh._WebCamTarget = Add<RawImage>("WebCamTarget", selfie.transform);
 		sh._CropRef = (RectTransform)Go("CropFrame", selfie.transform, 320f, 256f).transform;
 		sh._CropRef.localRotation = Quaternion.Euler(0f, 0f, 90f);
 		sh._SelfieButton = Btn("TakeSelfie", selfie.transform, sh.onClick);
-		sh._GalleryButton = Btn("Gallery", selfie.transform);
+		sh._GalleryButton = Btn("Gallery", selfie.transform, bobble.ShowGallery);
 		HairSelectorForBobble hair = selfie.AddComponent<HairSelectorForBobble>();
 		hair.AdmiKeBaal = Add<Image>("MaleHair", selfie.transform);
 		hair.AuratKeBaal = Add<Image>("FemaleHair", selfie.transform, false);
 		hair.MaleButton = Btn("Male", selfie.transform, () => { hair.SelectMale(); sh.SetGenderToMale(); });
 		hair.FemaleButton = Btn("Female", selfie.transform, () => { hair.SelectFemale(); sh.SetGenderToFemale(); });
-		gm._BobbleButton.onClick.AddListener(() => selfie.SetActive(true));
+		gm._BobbleButton.onClick.AddListener(bobble.ShowBobbleScreens);
 
-		GameObject gallery = Panel("GalleryScreen", ui, false);
+		GameObject gallery = Panel("GalleryScreen", bobble.transform, false);
 		GalleryHelper gh = gallery.AddComponent<GalleryHelper>();
 		gh._UnityBridge = bridge;
 		gh._ScaleMin = 0.5f;
@@ -480,14 +481,17 @@ public static class MainScene
 		Btn("Snap", gallery.transform, gh.onClick);
 		Btn("Male", gallery.transform, gh.SetGenderToMale);
 		Btn("Female", gallery.transform, gh.SetGenderToFemale);
-		sh._GalleryButton.onClick.AddListener(() => { selfie.SetActive(false); gallery.SetActive(true); });
 
-		GameObject bobbleEnd = Panel("BobbleEndScreen", ui, false);
+		GameObject bobbleEnd = Panel("BobbleEndScreen", bobble.transform, false);
 		BobblePrefabChooser chooser = Add<BobblePrefabChooser>("MainBobble", bobbleEnd.transform);
-		chooser.gameObject.AddComponent<MainBobbleScript>();
 		chooser._Male = Go("Male", chooser.transform, 0f, 0f, false);
 		chooser._Female = Go("Female", chooser.transform);
 		foreach (GameObject body in new[] { chooser._Male, chooser._Female }) Add<Image>("Head", body.transform).gameObject.AddComponent<BobbleHeadReplacer>();
+		Btn("Ok", bobbleEnd.transform, bobble.CloseEndScreen, "OK");
+		bobble._SelfieHelper = sh;
+		bobble._GalleryHelper = gh;
+		bobble._BobblePrefabChooser = chooser;
+		bobble._EndScreen = bobbleEnd;
 
 		// Facebook pop-ups
 		FBPopUpController fb = Add<FBPopUpController>("FBPopUps", ui);

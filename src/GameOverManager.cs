@@ -22,6 +22,7 @@ public class GameOverManager : MonoBehaviour {
         SoundManager.HandleUI();
         EnableWholeLayer(!layerBlocked);
         SimpleEventManager.RaiseEvent(GameEvents.Game_Over_Show);
+        BobbleRateAppHelper.CheckIfBobblePlayed();
     }
 
     public void RestartGame() {

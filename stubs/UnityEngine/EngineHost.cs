@@ -93,6 +93,7 @@ namespace UnityEngine
 		}
 
 		public static void SetMouseButton(int button, bool down) => Input._held[button] = down;
+		public static void SetMousePosition(Vector3 position) => Input.mousePosition = position;
 		public static void PressBack() => Input._backPending = true;
 
 		// Queues an action for the main loop's next frame (thread-safe), as plug-ins hand back their callbacks.
