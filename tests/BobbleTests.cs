@@ -7,7 +7,7 @@ using Xunit;
 // Jobs 15-18: bobble head from a selfie or the gallery, the head in the game, the rate prompt after the first bobble run.
 public class BobbleTests
 {
-	static readonly Color R = Color.red, G = Color.green, B = Color.blue, W = Color.white;
+	static readonly Color R = new Color(1f, 0f, 0f), G = new Color(0f, 1f, 0f), B = new Color(0f, 0f, 1f), W = Color.white;
 
 	// A picture in four quadrants (bottom-left red, bottom-right green, top-left blue, top-right white) written as PNG
 	static string Pic(int w, int h)
@@ -31,19 +31,21 @@ public class BobbleTests
 	static void Near(Color want, Color got) =>
 		Assert.True(Mathf.Abs(want.r - got.r) + Mathf.Abs(want.g - got.g) + Mathf.Abs(want.b - got.b) < 0.3f, want + " != " + got);
 
-	// The camera count is cached for the process; a test sets the camera it relies on
-	static SelfieHelper Selfie(string camera)
+	// A returning player (the Bobble button shows) with the given front camera and gallery pictures (null: none)
+	static MainBobbleScript Load(string camera, string gallery, Action before = null)
 	{
 		Environment.SetEnvironmentVariable("SKI_CAMERA_PICTURE", camera);
+		Environment.SetEnvironmentVariable("SKI_GALLERY_PICTURE", gallery);
+		// The camera count is cached for the process; a test sets the camera it relies on
 		typeof(SelfieHelper).GetField("_CachedCameraDevicesCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
-		Scene.Load();
-		GameManager.Instance._BobbleButton.onClick.Invoke();
-		EngineHost.RunFrames(1);
-		return MainScene.Get<SelfieHelper>();
+		BackButtonHandler.IsBobbleTheEndScreenActive = BackButtonHandler.IsBobbleDosAndDontsScreenActive = false;
+		BackButtonHandler.IsGameOverScreenActive = BackButtonHandler.IsShoppingScreenActive = false;
+		Scene.Load(() => { PlayerPrefs.SetInt("TUTORIAL_SHOWN", 2); if (before != null) before(); });
+		return MainScene.Get<MainBobbleScript>();
 	}
 
-	static (int n, bool ok, string id, string path, string gender) _cb;
-	static void Answer(bool ok, string id, string path, string gender) => _cb = (_cb.n + 1, ok, id, path, gender);
+	static void Tap(Button b, int frames = 2) { b.OnPointerClick(null); EngineHost.RunFrames(frames); }
+	static void Tap(GameObject screen, string name, int frames = 2) => Tap(screen.transform.Find(name).GetComponent<Button>(), frames);
 
 	static Texture2D Saved() => Load(Path.Combine(Application.persistentDataPath, "pic2bobble.jpg"));
 
@@ -60,130 +62,151 @@ public class BobbleTests
 		b.OnPointerUp(null);
 	}
 
+	static int SpriteWidth(BobbleHeadReplacer r) =>
+		(r.GetComponent<SpriteRenderer>()?.sprite ?? r.GetComponent<Image>().sprite)?.texture.width ?? 0;
+
+	static bool CamerasOn => MainScene.GameCamera.enabled && MainScene.BackgroundCamera.enabled;
+
+	// The head is stored, worn by the selected BOBBLE and every replacer, and the end screen shows over cameras that are off
+	static void HeadMade(MainBobbleScript bobble, string gender)
+	{
+		Assert.True(bobble._EndScreen.activeSelf);
+		Assert.False(bobble._SelfieHelper.gameObject.activeSelf || bobble._GalleryHelper.gameObject.activeSelf);
+		Assert.False(CamerasOn);
+		string path = BobbleHeadManager.GetBobblePath();
+		Assert.True(File.Exists(path));
+		Assert.Equal((true, gender), (BobbleHeadManager.IsBobbleConfigured(), BobbleHeadManager.GetGender()));
+		Assert.Equal(PlayableCharacter.BOBBLE, NewStoreManager.GetSelectedPlayableCharacter());
+		BobbleHeadReplacer[] shown = UnityEngine.Object.FindObjectsOfType<BobbleHeadReplacer>();
+		Assert.Equal(2, shown.Length);   // the player's head and the end screen's body of that gender
+		Assert.All(shown, r => Assert.Equal(Load(path).width, SpriteWidth(r)));
+		Assert.Equal(gender == "male", bobble._BobblePrefabChooser._Male.activeSelf);
+		Tap(bobble._EndScreen, "Ok");
+		Assert.False(bobble._EndScreen.activeSelf);
+		Assert.True(GameManager.Instance._StartScreenCanvas.activeSelf);
+		Assert.True(CamerasOn);
+		Scene.NoExceptions();
+	}
+
 	[Fact]
-	public void SelfieIsFlippedCroppedTurnedSavedAndBobblified()
+	public void SelfieBecomesTheStoredHead()
 	{
 		try
 		{
-			SelfieHelper sh = Selfie(Pic(640, 480));
+			MainBobbleScript bobble = Load(Pic(640, 480), null);
+			SelfieHelper sh = bobble._SelfieHelper;
 			HairSelectorForBobble hair = MainScene.Get<HairSelectorForBobble>();
-			Assert.True(sh.CanTakeSelfie());
-			sh.SetupWithCamera();
-			EngineHost.RunFrames(2);
-			hair.FemaleButton.onClick.Invoke();
-			hair.MaleButton.onClick.Invoke();
-			hair.FemaleButton.onClick.Invoke();
-			_cb = default;
-			sh.ReallyTakePicture(Answer);
+			Tap(GameManager.Instance._BobbleButton);
+			Assert.True(sh.gameObject.activeSelf);
+			Assert.False(CamerasOn);
+			Tap(hair.FemaleButton);
+			Tap(hair.MaleButton);
+			Tap(hair.FemaleButton);
+			Tap(sh._SelfieButton, 0);
 			Assert.False(sh._SelfieButton.enabled);
 			EngineHost.RunFrames(2);
-			Assert.Equal(1, _cb.n);
-			Assert.True(_cb.ok);
-			Assert.Matches("^[0-9a-f]{16}$", _cb.id);
-			Assert.True(File.Exists(_cb.path));
-			Assert.Equal("female", _cb.gender);
-			Assert.Contains(Scene.Log, l => l.StartsWith("[Bobble] Head (female) " + _cb.id));
-			EngineHost.RunFrames(1, 16f);
-			Assert.Equal(1, _cb.n);
-			// The 256x320 crop frame at 480/576 pixels a unit, even sides, turned a quarter: 266x212
+			// The 256x320 crop frame at 480/576 pixels a unit, even sides, turned a quarter: 266x212; flipped
 			Texture2D pic = Saved();
 			Assert.Equal((266, 212), (pic.width, pic.height));
 			Corners(pic, R, G, B, W);
-			Scene.NoExceptions();
+			HeadMade(bobble, "female");
 		}
 		finally { Environment.SetEnvironmentVariable("SKI_CAMERA_PICTURE", null); }
 	}
 
 	[Fact]
-	public void SelfieNeedsCameraAndTimesOutOnce()
+	public void WithoutPicturesNothingIsStoredAndTimeOutLetsTryAgain()
 	{
 		try
 		{
-			Assert.False(Selfie(null).CanTakeSelfie());
-			SelfieHelper sh = Selfie(Pic(320, 240));
-			Assert.True(sh.CanTakeSelfie());
-			sh.SetupWithCamera();
-			EngineHost.RunFrames(1);
-			_cb = default;
-			sh.ReallyTakePicture(Answer);
+			// No camera: only the gallery, which answers nothing
+			MainBobbleScript bobble = Load(null, null);
+			Tap(GameManager.Instance._BobbleButton);
+			Assert.False(bobble._SelfieHelper._SelfieButton.enabled);
+			Tap(bobble._SelfieHelper._GalleryButton);
+			Assert.True(bobble._GalleryHelper.gameObject.activeSelf);
+			Assert.Null(bobble._GalleryHelper._GalleryPicTarget.texture);
+			Assert.False(BobbleHeadManager.IsBobbleConfigured());
+			Scene.NoExceptions();
+
 			// One 16 s frame: the 15 s timer runs (Update) before Bobblify's answer arrives (posted), which is dropped
+			bobble = Load(Pic(320, 240), null);
+			Tap(GameManager.Instance._BobbleButton);
+			Tap(bobble._SelfieHelper._SelfieButton, 0);
 			EngineHost.RunFrames(1, 16f);
 			EngineHost.RunFrames(10);
-			Assert.Equal((1, false, "9001", "", ""), _cb);
+			Assert.False(BobbleHeadManager.IsBobbleConfigured());
+			Assert.True(bobble._SelfieHelper.gameObject.activeSelf);
+			Assert.True(bobble._SelfieHelper._SelfieButton.enabled);
+			Assert.Contains(Scene.Log, l => l.Contains("Saved image to"));
 		}
 		finally { Environment.SetEnvironmentVariable("SKI_CAMERA_PICTURE", null); }
 	}
 
-	static GalleryHelper Gallery(int w, int h)
+	// From the Bobble button (no camera) through the Gallery button: the picture loaded
+	static MainBobbleScript Gallery(int w, int h)
 	{
-		Scene.Load();
-		GameManager.Instance._BobbleButton.onClick.Invoke();
-		MainScene.Get<SelfieHelper>()._GalleryButton.onClick.Invoke();
-		EngineHost.RunFrames(1);
-		GalleryHelper gh = MainScene.Get<GalleryHelper>();
-		Environment.SetEnvironmentVariable("SKI_GALLERY_PICTURE", Pic(w, h));
-		Texture2D tex = null;
-		gh.SelectImageFromGallery((ok, t) => tex = ok ? t : null);
-		EngineHost.RunFrames(2);
+		MainBobbleScript bobble = Load(null, Pic(w, h));
+		Tap(GameManager.Instance._BobbleButton);
+		Tap(bobble._SelfieHelper._GalleryButton);
+		Texture tex = bobble._GalleryHelper._GalleryPicTarget.texture;
 		Assert.Equal((w, h), (tex.width, tex.height));
-		gh.SetupWithTexture(tex);
-		return gh;
+		return bobble;
 	}
 
 	[Fact]
-	public void GalleryPictureIsTurnedScaledCroppedAndBobblified()
+	public void GalleryPictureBecomesTheStoredHead()
 	{
 		try
 		{
-			// No picture chosen: answers false
-			Scene.Load();
-			bool? chosen = null;
-			MainScene.Get<GalleryHelper>().SelectImageFromGallery((ok, t) => chosen = ok && t != null);
-			EngineHost.RunFrames(2);
-			Assert.False(chosen);
-
-			GalleryHelper gh = Gallery(400, 300);
+			MainBobbleScript bobble = Gallery(400, 300);
+			GalleryHelper gh = bobble._GalleryHelper;
 			RectTransform rt = gh._GalleryPicTarget.rectTransform;
 			Hold(gh._EnlargeInGallery, 120);
 			float s = rt.localScale.x;
 			Assert.InRange(s, 2f, 2.04f);
 			Hold(gh._RotateLeft, 90);
 			Assert.Equal(90f, rt.localEulerAngles.z, 2);
-			gh.SetGenderToMale();
-			gh.SetGenderToFemale();
-			gh.onClick();
+			// A drag moves the picture with the mouse
+			Vector3 at = rt.position;
+			EngineHost.SetMousePosition(new Vector3(100f, 100f));
+			EngineHost.SetMouseButton(0, true);
+			EngineHost.RunFrames(1);
+			EngineHost.SetMousePosition(new Vector3(120f, 90f));
+			EngineHost.RunFrames(1);
+			EngineHost.SetMouseButton(0, false);
+			Assert.Equal(at + new Vector3(20f, -10f), rt.position);
+			Tap(gh.gameObject, "Male");
+			Tap(gh.gameObject, "Snap", 0);
 			Assert.False(gh._GalleryPicTarget.GetComponent<MoveWithMouse>()._ShouldMouseMove);
 			Texture2D tex = (Texture2D)gh._GalleryPicTarget.texture;
 			Assert.Equal((Mathf.RoundToInt(300 * s), Mathf.RoundToInt(400 * s)), (tex.width, tex.height));
 			Assert.Equal(Vector3.one, rt.localScale);
-			_cb = default;
-			gh.CropPicture(Answer);
 			EngineHost.RunFrames(2);
-			Assert.Equal((1, true, "female"), (_cb.n, _cb.ok, _cb.gender));
-			Assert.True(File.Exists(_cb.path));
 			// Turned a quarter counter-clockwise, not flipped
 			Corners(Saved(), B, W, R, G);
-			Scene.NoExceptions();
+			HeadMade(bobble, "male");
 		}
 		finally { Environment.SetEnvironmentVariable("SKI_GALLERY_PICTURE", null); }
 	}
 
 	[Fact]
-	public void FailedBobblifyAnswersReasonAndResetsScaleBounds()
+	public void FailedBobblifyStaysOnScreenAndResetsScaleBounds()
 	{
 		try
 		{
-			GalleryHelper gh = Gallery(400, 300);
+			MainBobbleScript bobble = Gallery(400, 300);
+			GalleryHelper gh = bobble._GalleryHelper;
 			RectTransform rt = gh._GalleryPicTarget.rectTransform;
 			Hold(gh._EnlargeInGallery, 15);
 			float s = rt.localScale.x;
-			gh.onClick();
-			_cb = default;
-			gh.CropPicture(Answer);
+			Tap(gh.gameObject, "Snap", 0);
 			// The saved photo is spoilt before the head service reads it
 			File.WriteAllText(Path.Combine(Application.persistentDataPath, "pic2bobble.jpg"), "not a picture");
 			EngineHost.RunFrames(2);
-			Assert.Equal((1, false, "Cannot read photo", "", ""), _cb);
+			Assert.False(BobbleHeadManager.IsBobbleConfigured());
+			Assert.True(gh.gameObject.activeSelf);
+			Assert.False(bobble._EndScreen.activeSelf);
 			// The bounds now hold against the picture's new size: max 2/s, min 0.5/s
 			Hold(gh._ReduceInGallery, 120);
 			Assert.InRange(rt.localScale.x, 0.5f / s - 0.04f, 0.5f / s);
@@ -193,72 +216,63 @@ public class BobbleTests
 		finally { Environment.SetEnvironmentVariable("SKI_GALLERY_PICTURE", null); }
 	}
 
-	static int SpriteWidth(BobbleHeadReplacer r) =>
-		(r.GetComponent<SpriteRenderer>()?.sprite ?? r.GetComponent<Image>().sprite)?.texture.width ?? 0;
-
 	[Fact]
-	public void BobbleHeadIsStoredAndShownByEveryReplacer()
+	public void NewHeadReplacesTheOneShown()
 	{
-		Scene.Load(() => NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.BOBBLE, (int)CharacterStatus.SELECTED));
+		Load(null, null, () => NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.BOBBLE, (int)CharacterStatus.SELECTED));
 		Assert.Equal(("female", null, null, false), (BobbleHeadManager.GetGender(), BobbleHeadManager.GetBobbleID(),
 			BobbleHeadManager.GetBobblePath(), BobbleHeadManager.IsBobbleConfigured()));
-		MainScene.Get<BobblePrefabChooser>().transform.parent.gameObject.SetActive(true);
+		BobbleHeadReplacer shown = UnityEngine.Object.FindObjectOfType<BobbleHeadReplacer>();
+		string head = Pic(32, 32);
+		BobbleHeadManager.SetBobblePath(head);
 		EngineHost.RunFrames(1);
-		BobbleHeadReplacer[] shown = UnityEngine.Object.FindObjectsOfType<BobbleHeadReplacer>();
-		Assert.Equal(2, shown.Length);
-		foreach (int side in new[] { 64, 32 })
-		{
-			string head = Pic(side, side);
-			BobbleHeadManager.SetBobbleID("id" + side);
-			BobbleHeadManager.SetGender("male");
-			BobbleHeadManager.SetBobblePath(head);
-			EngineHost.RunFrames(1);
-			Assert.All(shown, r => Assert.Equal(side, SpriteWidth(r)));
-			Assert.Equal(("id" + side, head, "male", true), (BobbleHeadManager.GetBobbleID(),
-				BobbleHeadManager.GetBobblePath(), BobbleHeadManager.GetGender(), BobbleHeadManager.IsBobbleConfigured()));
-		}
-		// A head shown later loads the stored one
-		BobblePrefabChooser chooser = MainScene.Get<BobblePrefabChooser>();
-		chooser.ChooseBobblePrefab(BobbleHeadManager.GetGender());
-		EngineHost.RunFrames(1);
-		Assert.Equal(32, SpriteWidth(chooser._Male.GetComponentInChildren<BobbleHeadReplacer>()));
+		Assert.Equal(32, SpriteWidth(shown));
 		Scene.NoExceptions();
 	}
 
 	[Fact]
-	public void GenderTogglesBodiesHairAndButtons()
+	public void GenderTogglesHairAndButtons()
 	{
-		Scene.Load();
-		GameManager.Instance._BobbleButton.onClick.Invoke();
-		EngineHost.RunFrames(1);
+		MainBobbleScript bobble = Load(null, null);
+		Tap(GameManager.Instance._BobbleButton);
 		HairSelectorForBobble hair = MainScene.Get<HairSelectorForBobble>();
-		BobblePrefabChooser chooser = MainScene.Get<BobblePrefabChooser>();
 		Assert.Equal((false, true), (hair.MaleButton.interactable, hair.FemaleButton.interactable));
-		hair.FemaleButton.onClick.Invoke();
-		chooser.ChooseBobblePrefab("female");
+		Tap(hair.FemaleButton);
 		Assert.Equal((true, false, false, true), (hair.MaleButton.interactable, hair.FemaleButton.interactable,
 			hair.AdmiKeBaal.gameObject.activeSelf, hair.AuratKeBaal.gameObject.activeSelf));
-		Assert.Equal((false, true), (chooser._Male.activeSelf, chooser._Female.activeSelf));
-		hair.MaleButton.onClick.Invoke();
-		chooser.ChooseBobblePrefab("male");
+		Tap(hair.MaleButton);
 		Assert.Equal((false, true, true, false), (hair.MaleButton.interactable, hair.FemaleButton.interactable,
 			hair.AdmiKeBaal.gameObject.activeSelf, hair.AuratKeBaal.gameObject.activeSelf));
-		Assert.Equal((true, false), (chooser._Male.activeSelf, chooser._Female.activeSelf));
+	}
+
+	// A run from the Play button to the game over screen (past a revive offer or the letter pop-up)
+	static void Run(GameManager gm)
+	{
+		Tap(gm._Play, 30);
+		gm.GameOver();
+		GameObject letters = LCNotificationController._Instance._LCCanvas;
+		if (letters.activeSelf) Tap(letters, "No");
+		EngineHost.RunSeconds(6f);
+		Assert.True(gm._GameOverScreen.activeSelf);
 	}
 
 	[Fact]
-	public void RatePromptShowsOnceOnlyWithBobbleSelected()
+	public void RatePromptShowsAfterFirstBobbleRunOnly()
 	{
-		Scene.Load();
+		Load(null, null);
 		GameObject popup = RateAppController._Instance._RatePopUp;
-		BobbleRateAppHelper.CheckIfBobblePlayed();
+		GameManager gm = GameManager.Instance;
+		Run(gm);
 		Assert.False(popup.activeSelf);
+		Tap(gm._GameOverScreen, "Home");
 		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.BOBBLE, (int)CharacterStatus.SELECTED);
-		BobbleRateAppHelper.CheckIfBobblePlayed();
+		Run(gm);
 		Assert.True(popup.activeSelf);
 		Assert.Equal("Loved your bobble head? Rate us!", RateAppController._Instance._RateText.text);
-		RateAppController._Instance.CloseClicked();
-		BobbleRateAppHelper.CheckIfBobblePlayed();
+		Tap(popup, "Later");
+		Tap(gm._GameOverScreen, "Restart");
+		Run(gm);
 		Assert.False(popup.activeSelf);
+		Scene.NoExceptions();
 	}
 }
