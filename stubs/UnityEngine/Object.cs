@@ -1,10 +1,8 @@
 // Stand-in for Unity's UnityEngine.Object (lifetime, Destroy, Instantiate, FindObjectOfType): not Unity.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -60,19 +58,13 @@ namespace UnityEngine
 			else obj._destroyed = true;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, true, (position, rotation));
+		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, (position, rotation));
 
-		static Object Clone(Object original, Transform parent, bool stays, (Vector3, Quaternion)? at)
+		static Object Clone(Object original, (Vector3, Quaternion)? at)
 		{
 			if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src == null)
-			{
-				var copy = (Object)original.MemberwiseClone();
-				copy._name = original._name + "(Clone)";
-				return copy;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			var comps = new List<(Component, Component)>();
 			EngineHost._suspend++;
@@ -83,7 +75,6 @@ namespace UnityEngine
 				root._name = src._name + "(Clone)";
 				foreach (var (from, to) in comps) CopyFields(from, to, map);
 				if (at != null) { root.transform.position = at.Value.Item1; root.transform.rotation = at.Value.Item2; }
-				if (parent != null) root.transform.SetParent(parent, stays);
 			}
 			finally { EngineHost._suspend--; }
 			if (EngineHost._suspend == 0) foreach (var (_, c) in comps) c.Refresh();
@@ -131,38 +122,11 @@ namespace UnityEngine
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			if (from is Behaviour fb) ((Behaviour)to)._enabled = fb._enabled;
-			foreach (FieldInfo f in FieldsOf(from.GetType())) f.SetValue(to, Remap(f.GetValue(from), map, 0));
+			foreach (FieldInfo f in FieldsOf(from.GetType())) f.SetValue(to, Remap(f.GetValue(from), map));
 		}
 
-		// Object references inside the copied tree point to the copies; arrays, lists and [Serializable]
-		// classes of the game or the engine are copied (to a depth of 8), anything else is shared.
-		static object Remap(object v, Dictionary<Object, Object> map, int depth)
-		{
-			if (v == null || depth > 8) return v;
-			Type vt = v.GetType();
-			if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
-			if (v is Array a && a.Rank == 1)
-			{
-				var c = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-				for (int i = 0; i < a.Length; i++) c.SetValue(Remap(a.GetValue(i), map, depth + 1), i);
-				return c;
-			}
-			if (v is IList l && vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
-			{
-				var c = (IList)Activator.CreateInstance(vt);
-				foreach (object e in l) c.Add(Remap(e, map, depth + 1));
-				return c;
-			}
-			if (vt.IsClass && vt.IsSerializable && vt.Assembly != typeof(object).Assembly && !(v is Delegate))
-			{
-				object c = RuntimeHelpers.GetUninitializedObject(vt);
-				for (Type t = vt; t != null; t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						f.SetValue(c, Remap(f.GetValue(v), map, depth + 1));
-				return c;
-			}
-			return v;
-		}
+		// Object references inside the copied tree point to the copies; anything else is shared.
+		static object Remap(object v, Dictionary<Object, Object> map) => v is Object o && map.TryGetValue(o, out var n) ? n : v;
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) => Live(type).FirstOrDefault();
