@@ -65,8 +65,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { _seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame { }
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }

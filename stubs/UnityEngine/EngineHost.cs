@@ -70,12 +70,10 @@ namespace UnityEngine
 				if (c._isOn && !c._started && !c._destroyed) { c._started = true; Send(c, "Start"); }
 			Each("Update");
 			foreach (Coroutine c in _coroutines.ToList())
-				if (!c._done && c._frame < _frame && !(c._wait is WaitForEndOfFrame) && c.Ready) c.Step();
+				if (!c._done && c._frame < _frame && c.Ready) c.Step();
 			Each("LateUpdate");
 			for (int n = _posted.Count; n > 0 && _posted.TryDequeue(out Action a); n--)
 				try { a(); } catch (Exception e) { Report(e); }
-			foreach (Coroutine c in _coroutines.ToList())
-				if (!c._done && c._wait is WaitForEndOfFrame) c.Step();
 			DestroyDue();
 			Input.EndFrame();
 		}
