@@ -55,17 +55,6 @@ namespace UnityEngine
 
 		internal Component AddInternal(Type type, bool required)
 		{
-			if (type == typeof(RectTransform))
-			{
-				if (_transform is RectTransform) return null;
-				var r = new RectTransform();
-				r._go = this;
-				_transform.MoveTo(r);
-				_components[0] = r;
-				EngineHost._components[EngineHost._components.IndexOf(_transform)] = r;
-				_transform._destroyed = true;
-				return _transform = r;
-			}
 			if (required)
 				foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
 					if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddInternal(rc.m_Type0, true);

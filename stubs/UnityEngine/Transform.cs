@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal Transform _parent;
@@ -37,16 +35,6 @@ namespace UnityEngine
 				_localScale = p == null ? ws : Div(ws, p.lossyScale);
 			}
 			if (wasActive != _go.activeInHierarchy) _go.RefreshTree();
-		}
-
-		// Hands this transform's place in the hierarchy to t (a GameObject gaining a RectTransform).
-		internal void MoveTo(Transform t)
-		{
-			t._parent = _parent; t._children = _children;
-			t._localPosition = _localPosition; t._localRotation = _localRotation; t._localScale = _localScale;
-			if (_parent != null) _parent._children[_parent._children.IndexOf(this)] = t;
-			foreach (Transform c in _children) c._parent = t;
-			_children = new List<Transform>(); _parent = null;
 		}
 
 		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
@@ -94,12 +82,7 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self) _localRotation = _localRotation * q;
-			else rotation = q * rotation;
-		}
+		public void Rotate(Vector3 axis, float angle) => _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
 	}
 
 	// Anchors are fixed at the parent's centre: anchoredPosition is localPosition measured from the parent rect's centre.
