@@ -146,18 +146,16 @@ public class ServicesTests : IDisposable
 		Scene.Load();
 		GCMController gc = MainScene.Get<GCMController>();
 		string token = gc.TokenID();
-		int n = GCMController.ReregistrationCount;
 		B.ForcedStatus = 404;
 		BulavaClient.UnschedulePushNotification();
 		BulavaClient.UnschedulePushNotification();
-		Until(() => GCMController.ReregistrationCount == n + 1);
+		Until(() => !(bool)typeof(BulavaClient).GetField("_unschedulingPush", Any).GetValue(MainScene.Get<BulavaClient>()));
 		Assert.Equal(token, Obj(Got("/bulava/deregisterBulava").Single().Body)["tokenID"]);
-		Assert.NotEqual(token, gc.TokenID());
 
 		B.ForcedStatus = 0;
-		EngineHost.RunFrames(3);
 		BulavaClient.UnschedulePushNotification();
 		Until(() => Got("/bulava/deregisterBulava").Count == 2);
+		Assert.NotEqual(token, gc.TokenID());
 		Assert.Equal(gc.TokenID(), Obj(Got("/bulava/deregisterBulava")[1].Body)["tokenID"]);
 	}
 

@@ -2,15 +2,11 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 
 public class GCMController : MonoBehaviour
 {
 	const string TokenKey = "GCM_TOKEN";
-
-	// How many times ForceReregistration was called (for tests).
-	public static int ReregistrationCount;
 
 	public bool HasPushToken { get { return TokenID() != null; } }
 
@@ -27,7 +23,6 @@ public class GCMController : MonoBehaviour
 
 	public void ForceReregistration()
 	{
-		Interlocked.Increment(ref ReregistrationCount);
 		Debug.Log("[GCM] Reregistering");
 		NewToken();
 	}
