@@ -70,8 +70,6 @@ public class BackendServer : IDisposable
 					int colon = line.IndexOf(':');
 					headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
 				}
-				if (headers.TryGetValue("Expect", out string expect) && expect.ToLowerInvariant() == "100-continue")
-					Write(ssl, "HTTP/1.1 100 Continue\r\n\r\n");
 				byte[] body = new byte[headers.TryGetValue("Content-Length", out string length) ? int.Parse(length) : 0];
 				await ssl.ReadExactlyAsync(body);
 				headers.TryGetValue("Content-Type", out string type);
