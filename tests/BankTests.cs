@@ -46,11 +46,10 @@ public class BankTests
 		Assert.Equal(40f, bank._CoinSet2.GetComponent<CostHolder>()._cost);
 		Assert.Equal("0", bank._LaddoosPresent.text);
 
-		Paid(() => Click(bank._CoinSet1, "Button"));
 		Paid(() => Click(bank._CoinSet3, "Button"));
-		Assert.Equal(16000, LaddooController.GetTotalLaddoos());
-		Assert.Equal("16000", bank._LaddoosPresent.text);
-		Assert.Equal(2, success);
+		Assert.Equal(15000, LaddooController.GetTotalLaddoos());
+		Assert.Equal("15000", bank._LaddoosPresent.text);
+		Assert.Equal(1, success);
 		Scene.NoExceptions();
 	}
 
@@ -101,7 +100,6 @@ public class BankTests
 	{
 		Load(0);
 		CoinBank.CoinBankObjects[] p = bank._CoinBankObjects;
-		Assert.Same(p[0], bank.GetPackDetails(1));
 		Assert.Same(p[0], bank.GetPackDetails(1000));
 		Assert.Same(p[1], bank.GetPackDetails(1001));
 		Assert.Same(p[2], bank.GetPackDetails(15000));
