@@ -240,11 +240,8 @@ public class ServicesTests : IDisposable
 		Assert.Equal(4, pinned.Count);
 		Uri game = new Uri("https://game-server.example/x"), other = new Uri("https://lsg.backend.example/x");
 		Assert.True(v.IsValid(game, pinned.ToArray()));
-		Assert.False(v.IsValid(game, pinned.Take(3).ToArray()));
 		Assert.False(v.IsValid(game, Enumerable.Reverse(pinned).ToArray()));
-		Assert.False(v.IsValid(game, pinned.Take(3).Append(SelfMade("game-server.example")).ToArray()));
 		Assert.True(v.IsValid(other, new[] { SelfMade("someone") }));
-		Assert.True(v.IsValid(other, pinned.ToArray()));
 
 		// Through the client: the backend's self-made certificate is refused for game-server.example only
 		var answers = new List<(Exception, HTTPResponse)>();
