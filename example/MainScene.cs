@@ -134,7 +134,7 @@ public static class MainScene
 		sv.AddComponent<CustomAnalytics>();
 		sv.AddComponent<BulavaClient>();
 		sv.AddComponent<PushNotificationProxy>();
-		sv.AddComponent<BootPromptUpdater>();
+		sv.AddComponent<BootPromptUpdater>()._UpdateBootPromptsFromServer = true;
 		sv.AddComponent<VersionUpdateManager>()._UnityBridge = bridge;
 		sv.AddComponent<LaddooController>();
 		sv.AddComponent<AudioHandler>();
@@ -163,6 +163,7 @@ public static class MainScene
 		// GameManager and the components its code finds on its own object
 		GameObject gmo = Go("GameManager", null);
 		GameManager gm = gmo.AddComponent<GameManager>();
+		gm._IsGameOver = true;
 		GameOverManager gom = gmo.AddComponent<GameOverManager>();
 		RankAndMissionsHandler ranks = gmo.AddComponent<RankAndMissionsHandler>();
 		ranks._Ranks = Array.ConvertAll(new[] {

@@ -30,6 +30,7 @@ public class GameFlowTests
 	static void Click(Button b) { b.OnPointerClick(null); EngineHost.RunFrames(2); }
 	static void Click(GameObject screen, string name) => Click(screen.transform.Find(name).GetComponent<Button>());
 	static void Play(GameManager gm) { Click(gm._Play); EngineHost.RunFrames(30); }
+	static void Die(GameManager gm) { gm.GameOver(); EngineHost.RunSeconds(5.5f); }   // not revived in time: the game over screen
 	static int Pref(string key) => ZPlayerPrefs.GetInt(key);
 
 	[Fact]
@@ -78,7 +79,7 @@ public class GameFlowTests
 		GameManager gm = Load(3);
 		Play(gm);
 		LaddooController.AddLaddoosThisRun(7);
-		gm.GameOver();
+		Die(gm);
 		Assert.Equal(7, LaddooController.GetTotalLaddoos());
 		Assert.True(gm._GameOverScreen.activeSelf);
 		Assert.Equal(GameState.IN_END, gm._GameState);
@@ -90,7 +91,7 @@ public class GameFlowTests
 		Assert.Equal(GameState.IN_PLAY, gm._GameState);
 
 		LaddooController.AddLaddoosThisRun(5);
-		gm.GameOver();
+		Die(gm);
 		Assert.Equal(12, LaddooController.GetTotalLaddoos());
 		Click(gm._GameOverScreen, "Home");
 		Assert.True(gm._StartScreenCanvas.activeSelf);
@@ -177,7 +178,7 @@ public class GameFlowTests
 		on(false);
 		MainScene.Get<StoreScreenController>().CloseStoreScreen();
 		on(true);
-		gm.GameOver();
+		Die(gm);
 		on(false);
 		Click(gm._GameOverScreen, "Restart");
 		on(true);
@@ -283,7 +284,6 @@ public class GameFlowTests
 		Assert.Equal(0, LaddooController.GetTotalLaddoos());
 		Assert.False(gm._GameOverScreen.activeSelf || revive.activeSelf);
 
-		gm._IsGameOver = true;
 		RankAndMissionsHandler.HardSetMissionProgress(4);   // JAGGU: the last letter missing
 		EngineHost.InternetReachable = false;
 		gm.GameOver();                              // offline: revive screen
@@ -319,7 +319,6 @@ public class GameFlowTests
 	{
 		GameManager gm = Load(3, () => RankAndMissionsHandler.HardSetMissionProgress(4));
 		Play(gm);
-		gm._IsGameOver = true;
 		GameObject letters = LCNotificationController._Instance._LCCanvas;
 		gm.GameOver();
 		Click(letters, "No");                       // no: the game over screen

@@ -190,8 +190,7 @@ public class ServicesTests : IDisposable
 	public void BootPrompts_FetchedAfter15sOnlyWithFlag_WrittenToPersistentPath()
 	{
 		string file = File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(BackendServer).Assembly.Location), "boot-prompts.txt"));
-		string dir = Scene.Load(null, 0);
-		MainScene.Get<BootPromptUpdater>()._UpdateBootPromptsFromServer = true;
+		string dir = Scene.Load(null, 0); // the scene's setting: on
 		EngineHost.RunSeconds(14.75f, 0.25f);
 		Scene.WaitForWorker();
 		Assert.Empty(Got("/ar/boot-prompts.txt"));
@@ -200,7 +199,8 @@ public class ServicesTests : IDisposable
 		Scene.WaitForWorker();
 		Assert.Equal(file, File.ReadAllText(Path.Combine(dir, "boot-prompts.txt")));
 
-		dir = Scene.Load(); // the scene's setting: off
+		dir = Scene.Load(null, 0);
+		MainScene.Get<BootPromptUpdater>()._UpdateBootPromptsFromServer = false; // off: not fetched
 		EngineHost.RunSeconds(15.5f, 0.25f);
 		Until(() => Got("/log/cbha.v1.log").Count == 2);
 		Assert.Single(Got("/ar/boot-prompts.txt"));
