@@ -25,9 +25,9 @@ public class LCNotificationController : MonoBehaviour {
         _LCCanvas.SetActive(true);
     }
 
-    // The pop-up's yes button
+    // The pop-up's yes button: the rewarded video, answered with whether it was watched
     public void YesClicked() {
-        Answer(true);
+        HeyZapHandler.ShowIncentivizedAd(new Action<bool>(Answer));
     }
 
     // The pop-up's no (close) button

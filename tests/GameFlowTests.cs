@@ -328,7 +328,15 @@ public class GameFlowTests
 
 		gm.RestartGame();
 		gm.GameOver();
-		Click(letters, "Yes");                      // yes: the last letter given, rank up
+		Click(letters, "Yes");                      // yes, the video not watched: no rank up, the game over screen
+		Assert.True(gm._GameOverScreen.activeSelf);
+		Assert.Equal(3, RankAndMissionsHandler.GetCurrentRank());
+
+		gm.RestartGame();
+		gm.GameOver();
+		HeyZapHandler.TestAdWatched = true;
+		Click(letters, "Yes");                      // yes, the video watched: the last letter given, rank up
+		HeyZapHandler.TestAdWatched = false;
 		Assert.False(letters.activeSelf);
 		Assert.Equal(4, RankAndMissionsHandler.GetCurrentRank());
 		Assert.True(MainScene.Get<RankUpScene>()._RankUpScene.activeSelf);
