@@ -49,11 +49,12 @@ public class PlayLoop : MonoBehaviour {
         SimpleEventManager.RaiseEvent(GameEvents.GamePlay_Started);
     }
 
-    // A new run from the end of the last one
+    // A new run from the end of the last one, the player shown again (the store hides it)
     public void ResetGame() {
         if (ScoreManager.GetInstance() != null) {
             ScoreManager.GetInstance().ResetDisplay();
         }
+        CharacterSwitcher._Instance.ToggleCharacterVisibility(true);
         PlayStarted();
     }
 

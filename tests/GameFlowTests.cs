@@ -108,7 +108,7 @@ public class GameFlowTests
 		PlayerMountController mount = PlayerUtil.ThePlayer().GetComponent<PlayerMountController>();
 		CharacterSwitcher cs = PlayerUtil.ThePlayer().GetComponent<CharacterSwitcher>();
 		mount._Mount = MountType.Dog;
-		gm.GameOver();
+		Die(gm);
 
 		GameManager.StartTrialMode(UnlockReward.BUFFALO_SHIELD);
 		Assert.Equal((MountType.Buffalo, MountUpgradeType.Shield), (mount._Mount, mount._MountUpgrade));
@@ -122,10 +122,15 @@ public class GameFlowTests
 		Assert.False(GameManager.IsTrialModeActive());
 		GameManager.StartTrialMode(UnlockReward.JAGGU);
 		Assert.Equal(PlayableCharacter.JAGGU, cs._SelectedCharacter);
+		Die(gm);
+		Click(gm._GameOverScreen, "Shop");          // the store hides the player: the tried character is shown for the run
 		GameManager.StartTrialMode(PlayableCharacter.KALIA);
-		Assert.Equal(PlayableCharacter.KALIA, cs._SelectedCharacter);
+		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
+		Die(gm);
+		Click(gm._GameOverScreen, "Shop");
 		GameManager.StartTrialMode(MountType.Rickshaw, MountUpgradeType.Shield);
 		Assert.Equal(MountType.Rickshaw, mount._Mount);
+		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
 		GameManager.EndTrialMode();
 		Assert.Equal(MountType.Dog, mount._Mount);
 		Scene.NoExceptions();
