@@ -141,7 +141,7 @@ public static class MainScene
 		sv.AddComponent<GameTerrainHandler>();
 		sv.AddComponent<BobbleHeadManager>();
 		sv.AddComponent<BobbleRateAppHelper>();
-		sv.AddComponent<NotificationHandler>();
+		NotificationHandler notification = sv.AddComponent<NotificationHandler>();
 		sv.AddComponent<TransitionHandler>();
 		TerrainLoader tl = sv.AddComponent<TerrainLoader>();
 		tl._TutorialTerrains = Array.ConvertAll(new[] { "tut_start", "tut_thalis", "tut_jumps", "tut_word", "tut_fire", "tut_mount" },
@@ -278,8 +278,8 @@ public static class MainScene
 		Btn("Home", go.transform, gom.ShowHome, "HOME");
 		Btn("Shop", go.transform, gm.OpenShoppingPanel, "SHOP");
 		FBNotificationHandler fbn = Add<FBNotificationHandler>("FBNotification", go.transform);
-		fbn._FBLogin = Btn("Login", Go("FBLogin", fbn.transform).transform, fbn.LogInFBFromNotification).transform.parent.gameObject;
-		fbn._FBInvite = Btn("Invite", Go("FBInvite", fbn.transform).transform, fbn.LogInFBFromNotification).transform.parent.gameObject;
+		fbn._FBLogin = Btn("Login", Go("FBLogin", fbn.transform).transform, notification.NotificationClicked).transform.parent.gameObject;
+		fbn._FBInvite = Btn("Invite", Go("FBInvite", fbn.transform).transform, notification.NotificationClicked).transform.parent.gameObject;
 		GameObject boostButton = Btn("Boost", go.transform, null, "BOOST").gameObject;
 
 		revive._UIElements = Panel("ReviveScreen", ui, false);
@@ -369,7 +369,7 @@ public static class MainScene
 		dr._BtnHome = Btn("Home", drp.transform, dr.ShowHomeScreen, "HOME");
 		dr._BtnPlay = Btn("Play", drp.transform, dr.OnPlayClicked, "PLAY");
 		dr._BtnTry = Btn("Try", drp.transform, dr.OnTryClicked, "TRY");
-		dr._BtnTryLater = Btn("TryLater", drp.transform, null, "TRY LATER");
+		dr._BtnTryLater = Btn("TryLater", drp.transform, dr.OnPlayClicked, "TRY LATER");
 		dr._BtnUnlock = Btn("Unlock", drp.transform, dr.AnalyticeForLockedButton, "");
 		dr._BtnClaimCoupon = Btn("ClaimCoupon", drp.transform, dr.OnCouponClicked, "CLAIM COUPON");
 		dr._BtnClaimCouponNoInternet = Btn("ClaimCouponNoInternet", drp.transform, dr.OnCouponClicked, "CLAIM COUPON");
@@ -447,7 +447,7 @@ public static class MainScene
 		boost._BuyMoreLaddoosButton = Btn("BuyButton", boost._BuyMoreLaddoosPanel.transform, null, "BUY");
 		boost._BuyButton = boost._BuyMoreLaddoosButton.gameObject;
 		Btn("Close", boost._BuyMoreLaddoosPanel.transform, boost.ClosePopUpPanel);
-		boostButton.GetComponent<Button>().onClick.AddListener(() => { boost._BoostPanel.SetActive(true); boost.Initialize(); });
+		boostButton.GetComponent<Button>().onClick.AddListener(() => { boost._BoostPanel.SetActive(true); boost.Initialize(); gom.EnableWholeLayer(false); });
 
 		// Bobble heads: the selfie and gallery screens (their pictures seen turned, as the portrait camera gives them)
 		GameObject selfie = Panel("SelfieScreen", ui, false);

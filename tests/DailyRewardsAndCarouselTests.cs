@@ -204,7 +204,9 @@ public class DailyRewardsAndCarouselTests
 		Click(dr._CarouselHandler, 1);
 		Assert.True(On(dr._BtnPlay) && !On(dr._BtnUnlock));
 
-		dr.OnPlayClicked();
+		Click(dr._CarouselHandler, 0);
+		dr._BtnTryLater.onClick.Invoke(); // the claimed reward's Play button: the next reward claimed
+		Assert.Equal(1, PlayerPrefs.GetInt(Claimed));
 		ShowFromStartScreen(); // not forced now
 		Assert.True(On(dr._BtnHome));
 		Click(dr._CarouselHandler, 0);

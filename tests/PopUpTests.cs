@@ -102,20 +102,21 @@ public class PopUpTests
 	[Fact]
 	public void NotificationFollowsGameOverStatusAndOpensFBPopUp()
 	{
-		FBPopUpController fb = Load();
+		FBPopUpController fb = Load(() => ZPlayerPrefs.SetInt("TOTAL_LADDOOS", 1000));
 		FBNotificationHandler note = MainScene.Get<FBNotificationHandler>();
-		GameOverManager gom = GameOverManager._Instance;
-		gom.SetGameOverScreen(true);
-		Assert.False(Interactable(note._FBLogin));
-		gom._NotifyButtonStatus(true);
-		Assert.True(Interactable(note._FBLogin));
-		MainScene.Get<NotificationHandler>().NotificationClicked();
+		GameObject screen = GameManager.Instance._GameOverScreen;
+		GameOverManager._Instance.SetGameOverScreen(false);
+		screen.transform.Find("Boost").GetComponent<Button>().onClick.Invoke();   // the boost panel takes the screen's buttons
+		Assert.False(Interactable(screen) || Interactable(note._FBLogin));
+		MainScene.Get<Boostbank>()._BoostPanel.transform.Find("Buy").GetComponent<Button>().onClick.Invoke();   // bought: given back
+		Assert.True(Interactable(screen) && Interactable(note._FBLogin));
+		note._FBLogin.GetComponentInChildren<Button>().onClick.Invoke();
 		Assert.True(fb._LoginPopUp.activeSelf);
 
 		Login(fb, true);
-		gom._NotifyButtonStatus(false); // now only the invite buttons follow
-		Assert.False(Interactable(note._FBInvite));
-		Assert.True(Interactable(note._FBLogin));
+		fb.CloseLoginSuccessPopUp();
+		note._FBInvite.GetComponentInChildren<Button>().onClick.Invoke();
+		Assert.True(fb._InvitePopUp.activeSelf);
 		Scene.NoExceptions();
 	}
 
