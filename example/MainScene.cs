@@ -386,7 +386,7 @@ public static class MainScene
 		ssc._StoreScreen = store;
 		PlayableCharacter[] chars = { PlayableCharacter.BARFILA_BHEEM, PlayableCharacter.SWEET_CHUTKI, PlayableCharacter.APNA_BHEEM,
 			PlayableCharacter.RAJA_BHEEM, PlayableCharacter.JAGGU, PlayableCharacter.KALIA, PlayableCharacter.TRON_BHEEM, PlayableCharacter.BOBBLE };
-		Carousel("CharacterCarousel", store.transform, chars.Length, 200f, (i, g) =>
+		ssc._CharactersCarousel = Carousel("CharacterCarousel", store.transform, chars.Length, 200f, (i, g) =>
 		{
 			CarouselItem it = Item(g, chars[i].ToString());
 			it._RepresentedPlayableCharacter = chars[i];

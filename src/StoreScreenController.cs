@@ -5,12 +5,14 @@ public class StoreScreenController : MonoBehaviour
     // The store screen's root object
     public GameObject _StoreScreen;
 
-    // The mounts carousel of the store
+    // The characters and the mounts carousels of the store
+    public CarouselCharacterHandler _CharactersCarousel;
     public CarouselMountsHandler _MountsCarousel;
 
     public void LaunchStoreScreenFromMainScreen()
     {
         Show(true);
+        _CharactersCarousel.InstantClampToPlayableCharacter(NewStoreManager.GetSelectedPlayableCharacter());
         CBHAAnalyticsHandler.ReportScreen("Store");
     }
 

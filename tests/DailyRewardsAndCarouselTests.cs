@@ -76,7 +76,7 @@ public class DailyRewardsAndCarouselTests
 	}
 
 	[Fact]
-	public void StoreCarousel_DragEndClampsToAnItem_EndsStopAndDisableButtons()
+	public void StoreCarousel_DragEndClampsToAnItem_EndsStopAndDisableButtons_OpensOnSelected()
 	{
 		Load(Days(-1, -1, 0));
 		GameManager.Instance.OpenShopButtonClick();
@@ -111,6 +111,14 @@ public class DailyRewardsAndCarouselTests
 		EngineHost.RunFrames(60);
 		Assert.Equal(0f, sr.content.anchoredPosition.x, 2);
 		Assert.True(!c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
+
+		MainScene.Get<StoreScreenController>()._StoreScreen.transform.Find("Home").GetComponent<Button>().onClick.Invoke();
+		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.JAGGU, (int)CharacterStatus.SELECTED);
+		GameManager.Instance.OpenShopButtonClick(); // the store opens on the selected character
+		EngineHost.RunFrames(3);
+		Assert.Equal(PlayableCharacter.JAGGU, ch._CurrentCharacterInCenter);
+		Assert.Equal(-800f, sr.content.anchoredPosition.x, 2);
+		Assert.True(c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
 		Scene.NoExceptions();
 	}
 
