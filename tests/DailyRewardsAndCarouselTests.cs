@@ -76,7 +76,7 @@ public class DailyRewardsAndCarouselTests
 	}
 
 	[Fact]
-	public void StoreCarousel_DragEndClampsToAnItem_EndsStopAndDisableButtons()
+	public void StoreCarousel_DragEndClampsToAnItem_EndsStopAndDisableButtons_OpensOnSelected()
 	{
 		Load(Days(-1, -1, 0));
 		GameManager.Instance.OpenShopButtonClick();
@@ -111,6 +111,14 @@ public class DailyRewardsAndCarouselTests
 		EngineHost.RunFrames(60);
 		Assert.Equal(0f, sr.content.anchoredPosition.x, 2);
 		Assert.True(!c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
+
+		MainScene.Get<StoreScreenController>()._StoreScreen.transform.Find("Home").GetComponent<Button>().onClick.Invoke();
+		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.JAGGU, (int)CharacterStatus.SELECTED);
+		GameManager.Instance.OpenShopButtonClick(); // the store opens on the selected character
+		EngineHost.RunFrames(3);
+		Assert.Equal(PlayableCharacter.JAGGU, ch._CurrentCharacterInCenter);
+		Assert.Equal(-800f, sr.content.anchoredPosition.x, 2);
+		Assert.True(c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
 		Scene.NoExceptions();
 	}
 
@@ -204,7 +212,9 @@ public class DailyRewardsAndCarouselTests
 		Click(dr._CarouselHandler, 1);
 		Assert.True(On(dr._BtnPlay) && !On(dr._BtnUnlock));
 
-		dr.OnPlayClicked();
+		Click(dr._CarouselHandler, 0);
+		dr._BtnTryLater.onClick.Invoke(); // the claimed reward's Play button: the next reward claimed
+		Assert.Equal(1, PlayerPrefs.GetInt(Claimed));
 		ShowFromStartScreen(); // not forced now
 		Assert.True(On(dr._BtnHome));
 		Click(dr._CarouselHandler, 0);

@@ -30,6 +30,7 @@ public class GameFlowTests
 	static void Click(Button b) { b.OnPointerClick(null); EngineHost.RunFrames(2); }
 	static void Click(GameObject screen, string name) => Click(screen.transform.Find(name).GetComponent<Button>());
 	static void Play(GameManager gm) { Click(gm._Play); EngineHost.RunFrames(30); }
+	static void Die(GameManager gm) { gm.GameOver(); EngineHost.RunSeconds(5.5f); }   // not revived in time: the game over screen
 	static int Pref(string key) => ZPlayerPrefs.GetInt(key);
 
 	[Fact]
@@ -78,7 +79,7 @@ public class GameFlowTests
 		GameManager gm = Load(3);
 		Play(gm);
 		LaddooController.AddLaddoosThisRun(7);
-		gm.GameOver();
+		Die(gm);
 		Assert.Equal(7, LaddooController.GetTotalLaddoos());
 		Assert.True(gm._GameOverScreen.activeSelf);
 		Assert.Equal(GameState.IN_END, gm._GameState);
@@ -90,7 +91,7 @@ public class GameFlowTests
 		Assert.Equal(GameState.IN_PLAY, gm._GameState);
 
 		LaddooController.AddLaddoosThisRun(5);
-		gm.GameOver();
+		Die(gm);
 		Assert.Equal(12, LaddooController.GetTotalLaddoos());
 		Click(gm._GameOverScreen, "Home");
 		Assert.True(gm._StartScreenCanvas.activeSelf);
@@ -107,7 +108,7 @@ public class GameFlowTests
 		PlayerMountController mount = PlayerUtil.ThePlayer().GetComponent<PlayerMountController>();
 		CharacterSwitcher cs = PlayerUtil.ThePlayer().GetComponent<CharacterSwitcher>();
 		mount._Mount = MountType.Dog;
-		gm.GameOver();
+		Die(gm);
 
 		GameManager.StartTrialMode(UnlockReward.BUFFALO_SHIELD);
 		Assert.Equal((MountType.Buffalo, MountUpgradeType.Shield), (mount._Mount, mount._MountUpgrade));
@@ -121,10 +122,15 @@ public class GameFlowTests
 		Assert.False(GameManager.IsTrialModeActive());
 		GameManager.StartTrialMode(UnlockReward.JAGGU);
 		Assert.Equal(PlayableCharacter.JAGGU, cs._SelectedCharacter);
+		Die(gm);
+		Click(gm._GameOverScreen, "Shop");          // the store hides the player: the tried character is shown for the run
 		GameManager.StartTrialMode(PlayableCharacter.KALIA);
-		Assert.Equal(PlayableCharacter.KALIA, cs._SelectedCharacter);
+		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
+		Die(gm);
+		Click(gm._GameOverScreen, "Shop");
 		GameManager.StartTrialMode(MountType.Rickshaw, MountUpgradeType.Shield);
 		Assert.Equal(MountType.Rickshaw, mount._Mount);
+		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
 		GameManager.EndTrialMode();
 		Assert.Equal(MountType.Dog, mount._Mount);
 		Scene.NoExceptions();
@@ -177,7 +183,7 @@ public class GameFlowTests
 		on(false);
 		MainScene.Get<StoreScreenController>().CloseStoreScreen();
 		on(true);
-		gm.GameOver();
+		Die(gm);
 		on(false);
 		Click(gm._GameOverScreen, "Restart");
 		on(true);
@@ -283,7 +289,6 @@ public class GameFlowTests
 		Assert.Equal(0, LaddooController.GetTotalLaddoos());
 		Assert.False(gm._GameOverScreen.activeSelf || revive.activeSelf);
 
-		gm._IsGameOver = true;
 		RankAndMissionsHandler.HardSetMissionProgress(4);   // JAGGU: the last letter missing
 		EngineHost.InternetReachable = false;
 		gm.GameOver();                              // offline: revive screen
@@ -319,7 +324,6 @@ public class GameFlowTests
 	{
 		GameManager gm = Load(3, () => RankAndMissionsHandler.HardSetMissionProgress(4));
 		Play(gm);
-		gm._IsGameOver = true;
 		GameObject letters = LCNotificationController._Instance._LCCanvas;
 		gm.GameOver();
 		Click(letters, "No");                       // no: the game over screen
@@ -329,7 +333,15 @@ public class GameFlowTests
 
 		gm.RestartGame();
 		gm.GameOver();
-		Click(letters, "Yes");                      // yes: the last letter given, rank up
+		Click(letters, "Yes");                      // yes, the video not watched: no rank up, the game over screen
+		Assert.True(gm._GameOverScreen.activeSelf);
+		Assert.Equal(3, RankAndMissionsHandler.GetCurrentRank());
+
+		gm.RestartGame();
+		gm.GameOver();
+		HeyZapHandler.TestAdWatched = true;
+		Click(letters, "Yes");                      // yes, the video watched: the last letter given, rank up
+		HeyZapHandler.TestAdWatched = false;
 		Assert.False(letters.activeSelf);
 		Assert.Equal(4, RankAndMissionsHandler.GetCurrentRank());
 		Assert.True(MainScene.Get<RankUpScene>()._RankUpScene.activeSelf);
