@@ -384,8 +384,9 @@ public static class MainScene
 		GameObject store = Panel("StoreScreen", ui, false);
 		CanvasGroup storeCG = store.AddComponent<CanvasGroup>();
 		ssc._StoreScreen = store;
-		PlayableCharacter[] chars = { PlayableCharacter.BARFILA_BHEEM, PlayableCharacter.SWEET_CHUTKI, PlayableCharacter.APNA_BHEEM,
-			PlayableCharacter.RAJA_BHEEM, PlayableCharacter.JAGGU, PlayableCharacter.KALIA, PlayableCharacter.TRON_BHEEM, PlayableCharacter.BOBBLE };
+		// Every character the player can select (the store opens on the selected one)
+		PlayableCharacter[] chars = new PlayableCharacter[(int)PlayableCharacter.NumberOfTypes - 1];
+		for (int i = 0; i < chars.Length; i++) chars[i] = (PlayableCharacter)(i + 1);
 		ssc._CharactersCarousel = Carousel("CharacterCarousel", store.transform, chars.Length, 200f, (i, g) =>
 		{
 			CarouselItem it = Item(g, chars[i].ToString());

@@ -44,7 +44,7 @@ public class DailyRewardsAndCarouselTests
 	static void Click(CarouselHandler c, int i)
 	{
 		c.GetAllCarouselItems()[i].OnPointerClick(new PointerEventData(null));
-		EngineHost.RunFrames(60);
+		EngineHost.RunFrames(120);
 	}
 
 	static void ShowFromStartScreen()
@@ -97,11 +97,11 @@ public class DailyRewardsAndCarouselTests
 		Assert.Equal(-200f * idx, x, 2);
 		Assert.Equal(c.GetAllCarouselItems()[idx]._RepresentedPlayableCharacter, ch._CurrentCharacterInCenter);
 
-		Click(c, 7);
+		Click(c, 21);
 		c.ClampTowardsRight(); // already at the right end
 		EngineHost.RunFrames(60);
-		Assert.Equal(-1400f, sr.content.anchoredPosition.x, 2);
-		Assert.Equal(PlayableCharacter.BOBBLE, ch._CurrentCharacterInCenter);
+		Assert.Equal(-4200f, sr.content.anchoredPosition.x, 2);
+		Assert.Equal(PlayableCharacter.KALIA, ch._CurrentCharacterInCenter);
 		Assert.True(c._LeftClampingButton.interactable && !c._RightClampingButton.interactable);
 
 		Click(c, 1);
@@ -113,11 +113,11 @@ public class DailyRewardsAndCarouselTests
 		Assert.True(!c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
 
 		MainScene.Get<StoreScreenController>()._StoreScreen.transform.Find("Home").GetComponent<Button>().onClick.Invoke();
-		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.JAGGU, (int)CharacterStatus.SELECTED);
-		GameManager.Instance.OpenShopButtonClick(); // the store opens on the selected character
+		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.DEEPIKA, (int)CharacterStatus.SELECTED);
+		GameManager.Instance.OpenShopButtonClick(); // the store opens on the selected character, a daily reward's too
 		EngineHost.RunFrames(3);
-		Assert.Equal(PlayableCharacter.JAGGU, ch._CurrentCharacterInCenter);
-		Assert.Equal(-800f, sr.content.anchoredPosition.x, 2);
+		Assert.Equal(PlayableCharacter.DEEPIKA, ch._CurrentCharacterInCenter);
+		Assert.Equal(-3400f, sr.content.anchoredPosition.x, 2);
 		Assert.True(c._LeftClampingButton.interactable && c._RightClampingButton.interactable);
 		Scene.NoExceptions();
 	}
