@@ -186,11 +186,7 @@ public class GameFlowTests
 		Die(gm);
 		on(false);
 		Click(gm._GameOverScreen, "Restart");
-		on(true);
-		BackButtonHandler.IsBobbleTheEndScreenActive = true;   // as the bobble screens set it
-		on(false);
-		BackButtonHandler.IsBobbleTheEndScreenActive = false;
-		on(true);
+		on(true);   // behind the bobble screens: BobbleTests
 		Scene.NoExceptions();
 	}
 
