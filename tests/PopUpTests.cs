@@ -115,6 +115,9 @@ public class PopUpTests
 
 		Login(fb, true);
 		fb.CloseLoginSuccessPopUp();
+		GameOverManager._Instance._NotifyButtonStatus(false); // now only the invite buttons follow
+		Assert.False(Interactable(note._FBInvite));
+		Assert.True(Interactable(note._FBLogin));
 		note._FBInvite.GetComponentInChildren<Button>().onClick.Invoke();
 		Assert.True(fb._InvitePopUp.activeSelf);
 		Scene.NoExceptions();
