@@ -277,6 +277,7 @@ public static class MainScene
 		Btn("Restart", go.transform, gom.RestartGame, "RESTART");
 		Btn("Home", go.transform, gom.ShowHome, "HOME");
 		Btn("Shop", go.transform, gm.OpenShoppingPanel, "SHOP");
+		gom._TryMeButton = Btn("TryMe", go.transform, gom.TryMeClicked, "", false);
 		FBNotificationHandler fbn = Add<FBNotificationHandler>("FBNotification", go.transform);
 		fbn._FBLogin = Btn("Login", Go("FBLogin", fbn.transform).transform, notification.NotificationClicked).transform.parent.gameObject;
 		fbn._FBInvite = Btn("Invite", Go("FBInvite", fbn.transform).transform, notification.NotificationClicked).transform.parent.gameObject;
@@ -403,6 +404,8 @@ public static class MainScene
 			it._RepresentedMountUpgradeType = mounts[i].Item2;
 			return it;
 		}).gameObject.AddComponent<CarouselMountsHandler>();
+		ssc._TryCharacterButton = Btn("TryCharacter", store.transform, ssc.TryCharacterClicked, "TRY", false).gameObject;
+		ssc._TryMountButton = Btn("TryMount", store.transform, ssc.TryMountClicked, "TRY", false).gameObject;
 		Btn("Home", store.transform, () => { ssc.CloseStoreScreen(); gm.ShowHomeFromStoreScreen(); }, "HOME");
 		Btn("Play", store.transform, () => { ssc.CloseStoreScreen(); gm.PlayFromShopping(); }, "PLAY");
 

@@ -9,6 +9,43 @@ public class StoreScreenController : MonoBehaviour
     public CarouselCharacterHandler _CharactersCarousel;
     public CarouselMountsHandler _MountsCarousel;
 
+    // The Try buttons of the two carousels (shown while the item in the centre is not bought), and those items
+    public GameObject _TryCharacterButton;
+    public GameObject _TryMountButton;
+    PlayableCharacter _CharacterInCenter;
+    MountType _MountInCenter;
+    MountUpgradeType _MountUpgradeInCenter;
+
+    void Awake()
+    {
+        _CharactersCarousel._OnNewPlayableCharacterInCenter += (pc) => {
+            _CharacterInCenter = pc;
+            ShowTryButtons();
+        };
+        _MountsCarousel._OnNewMountInCenter += (mt, mut) => {
+            _MountInCenter = mt;
+            _MountUpgradeInCenter = mut;
+            ShowTryButtons();
+        };
+    }
+
+    // Both, as a purchase since the last report may have changed either
+    void ShowTryButtons()
+    {
+        _TryCharacterButton.SetActive(NewStoreManager.IsPlayableCharacterPendingPurchase(_CharacterInCenter));
+        _TryMountButton.SetActive(!NewStoreManager.IsMountBought(_MountInCenter, _MountUpgradeInCenter));
+    }
+
+    public void TryCharacterClicked()
+    {
+        GameManager.StartTrialMode(_CharacterInCenter);
+    }
+
+    public void TryMountClicked()
+    {
+        GameManager.StartTrialMode(_MountInCenter, _MountUpgradeInCenter);
+    }
+
     public void LaunchStoreScreenFromMainScreen()
     {
         Show(true);

@@ -249,7 +249,11 @@ public class DailyRewardsAndCarouselTests
 		Assert.True(DailyRewardsHandler.IsDailyRewardTrialActive());
 		Assert.True(MainScene.Get<CharacterSwitcher>()._Characters[(int)PlayableCharacter.SALMAN].activeSelf);
 		Assert.Equal(GameState.IN_PLAY, GameManager.Instance._GameState);
-		DailyRewardsHandler.EndDailyRewardTrialMode();
+		GameManager.Instance.GameOver();
+		EngineHost.RunSeconds(5.5f); // the trial's game over: the selected character back
+		Assert.False(DailyRewardsHandler.IsDailyRewardTrialActive());
+		Assert.True(MainScene.Get<CharacterSwitcher>()._Characters[(int)NewStoreManager.GetSelectedPlayableCharacter()].activeSelf);
+		Assert.False(MainScene.Get<CharacterSwitcher>()._Characters[(int)PlayableCharacter.SALMAN].activeSelf);
 		Scene.NoExceptions();
 	}
 

@@ -100,39 +100,70 @@ public class GameFlowTests
 		Scene.NoExceptions();
 	}
 
-	[Fact]
-	public void Job4_TrialModesPutCharacterOrMountOnPlayer()
+	// Centres a store carousel's item as its tap does
+	static void Center(Component carousel, int i)
 	{
-		GameManager gm = Load(3);
+		carousel.GetComponent<CarouselHandler>().GetAllCarouselItems()[i].OnPointerClick(null);
+		EngineHost.RunFrames(120);
+	}
+
+	[Fact]
+	public void Job4_TryMeFromGameOverAndStore_TrialEndRestoresOwnCharacterAndMount()
+	{
+		GameManager gm = Load(6, () => NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.SWEET_CHUTKI, (int)CharacterStatus.BOUGHT));
 		Play(gm);
 		PlayerMountController mount = PlayerUtil.ThePlayer().GetComponent<PlayerMountController>();
 		CharacterSwitcher cs = PlayerUtil.ThePlayer().GetComponent<CharacterSwitcher>();
 		mount._Mount = MountType.Dog;
 		Die(gm);
-
-		GameManager.StartTrialMode(UnlockReward.BUFFALO_SHIELD);
-		Assert.Equal((MountType.Buffalo, MountUpgradeType.Shield), (mount._Mount, mount._MountUpgrade));
-		Assert.True(GameManager.IsTrialModeActive() && GameManager.IsMountTrialModeActive());
+		Button tryMe = gm._GameOverScreen.transform.Find("TryMe").GetComponent<Button>();
+		Assert.True(tryMe.gameObject.activeSelf);
+		Assert.Equal("AUTO_RICKSHAW", tryMe.GetComponentInChildren<Text>().text);
+		Click(tryMe);
+		Assert.Equal((MountType.Rickshaw, MountUpgradeType.None), (mount._Mount, mount._MountUpgrade));
 		Assert.Equal(GameState.IN_PLAY, gm._GameState);
-		GameManager.EndTrialMode();
+		Die(gm);                                    // the trial's game over: no offer, the own mount back
+		Assert.False(tryMe.gameObject.activeSelf);
+		Assert.False(GameManager.IsTrialModeActive());
 		Assert.Equal((MountType.Dog, MountUpgradeType.None), (mount._Mount, mount._MountUpgrade));
-		Assert.False(GameManager.IsTrialModeActive());
+		Click(gm._GameOverScreen, "Restart");
+		Assert.Equal(MountType.Dog, mount._Mount);
 
-		GameManager.StartTrialMode(UnlockReward.NONE);     // nothing to try: nothing happens
-		Assert.False(GameManager.IsTrialModeActive());
-		GameManager.StartTrialMode(UnlockReward.JAGGU);
-		Assert.Equal(PlayableCharacter.JAGGU, cs._SelectedCharacter);
-		Die(gm);
-		Click(gm._GameOverScreen, "Shop");          // the store hides the player: the tried character is shown for the run
-		GameManager.StartTrialMode(PlayableCharacter.KALIA);
-		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
+		// The store's Try for the locked character in the centre (hidden for the selected one)
 		Die(gm);
 		Click(gm._GameOverScreen, "Shop");
-		GameManager.StartTrialMode(MountType.Rickshaw, MountUpgradeType.Shield);
-		Assert.Equal(MountType.Rickshaw, mount._Mount);
-		Assert.True(cs._Characters[(int)PlayableCharacter.KALIA].activeSelf);
-		GameManager.EndTrialMode();
-		Assert.Equal(MountType.Dog, mount._Mount);
+		StoreScreenController ssc = MainScene.Get<StoreScreenController>();
+		Assert.False(ssc._TryCharacterButton.activeSelf);
+		Center(ssc._CharactersCarousel, (int)PlayableCharacter.TRON_BHEEM - 1);
+		Click(ssc._TryCharacterButton.GetComponent<Button>());
+		Assert.True(cs._Characters[(int)PlayableCharacter.TRON_BHEEM].activeSelf);
+		Assert.Equal(GameState.IN_PLAY, gm._GameState);
+		Die(gm);
+		Assert.Equal(PlayableCharacter.BARFILA_BHEEM, cs._SelectedCharacter);
+
+		// The mounts' Try; hidden for a bought item
+		NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.TRON_BHEEM, (int)CharacterStatus.BOUGHT);
+		Click(gm._GameOverScreen, "Shop");
+		Center(ssc._CharactersCarousel, (int)PlayableCharacter.TRON_BHEEM - 1);
+		Assert.False(ssc._TryCharacterButton.activeSelf);
+		Center(ssc._MountsCarousel, 5);
+		Click(ssc._TryMountButton.GetComponent<Button>());
+		Assert.Equal((MountType.Buffalo, MountUpgradeType.Shield), (mount._Mount, mount._MountUpgrade));
+		Die(gm);
+		Assert.Equal((MountType.Dog, MountUpgradeType.None), (mount._Mount, mount._MountUpgrade));
+		ZPlayerPrefs.SetInt("MOUNT_STATUS_Buffalo_Shield", 1);
+		Click(gm._GameOverScreen, "Shop");
+		Assert.False(ssc._TryMountButton.activeSelf);
+
+		// A player who bought everything: no offer
+		for (PlayableCharacter c = PlayableCharacter.SWEET_CHUTKI; c < PlayableCharacter.NumberOfTypes; c++)
+			NewStoreManager.SetPlayableCharacterStatus(c, (int)CharacterStatus.BOUGHT);
+		foreach (MountType m in Enum.GetValues<MountType>())
+			foreach (MountUpgradeType u in new[] { MountUpgradeType.None, MountUpgradeType.Shield })
+				ZPlayerPrefs.SetInt("MOUNT_STATUS_" + m + "_" + u, 1);
+		Click(ssc._StoreScreen, "Play");
+		Die(gm);
+		Assert.False(tryMe.gameObject.activeSelf);
 		Scene.NoExceptions();
 	}
 
