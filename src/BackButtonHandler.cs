@@ -24,6 +24,7 @@ public class BackButtonHandler : MonoBehaviour {
     public static Action forFBSuccessPopUp;
     public static Action forFBFailedPopUp;
     public static Action forFBInvitePopUp;
+    public static Action forBobbleScreens;
 
     // Called on back when no screen above closes
     public static Action beforeGameQuit;
@@ -49,6 +50,7 @@ public class BackButtonHandler : MonoBehaviour {
             && !Close(IsFBLoginPopUpActive, forFBLoginPopUp)
             && !Close(IsFBInvitePopUpActive, forFBInvitePopUp)
             && !Close(IsBoostBankPopUpActive, forBoostBankPopUp)
+            && !Close(IsBobbleDosAndDontsScreenActive || IsBobbleTheEndScreenActive, forBobbleScreens)
             && !Close(IsDailyRewardsScreenActive, forDailyRewardsScreen)
             && beforeGameQuit != null) {
             beforeGameQuit();

@@ -14,6 +14,7 @@ public class MainBobbleScript : MonoBehaviour
         BobbleRateAppHelper.InitializeBobblePrefs();
         _SelfieHelper.onSnap = () => _SelfieHelper.ReallyTakePicture(OnBobblified);
         _GalleryHelper.onSnap = () => _GalleryHelper.CropPicture(OnBobblified);
+        BackButtonHandler.forBobbleScreens = CloseBobbleScreens;
     }
 
     // The Bobble button: the selfie screen, with the camera when there is one, else on through the gallery
@@ -75,5 +76,15 @@ public class MainBobbleScript : MonoBehaviour
     {
         _EndScreen.SetActive(false);
         BackButtonHandler.IsBobbleTheEndScreenActive = false;
+    }
+
+    // Back on a bobble screen: the selfie or gallery screen closes with the camera stopped, the end screen as its OK does
+    void CloseBobbleScreens()
+    {
+        _SelfieHelper.StopAndClearCamera();
+        _SelfieHelper.gameObject.SetActive(false);
+        _GalleryHelper.gameObject.SetActive(false);
+        BackButtonHandler.IsBobbleDosAndDontsScreenActive = false;
+        CloseEndScreen();
     }
 }

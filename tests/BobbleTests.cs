@@ -46,6 +46,15 @@ public class BobbleTests
 
 	static void Tap(Button b, int frames = 2) { b.OnPointerClick(null); EngineHost.RunFrames(frames); }
 	static void Tap(GameObject screen, string name, int frames = 2) => Tap(screen.transform.Find(name).GetComponent<Button>(), frames);
+	static void Back() { EngineHost.PressBack(); EngineHost.RunFrames(2); }
+
+	// Back closed the selfie or gallery screen: the start screen with the game cameras on
+	static void BackOnStartScreen(MainBobbleScript bobble)
+	{
+		Assert.False(bobble._SelfieHelper.gameObject.activeSelf || bobble._GalleryHelper.gameObject.activeSelf);
+		Assert.False(BackButtonHandler.IsBobbleDosAndDontsScreenActive);
+		Assert.True(GameManager.Instance._StartScreenCanvas.activeSelf && CamerasOn);
+	}
 
 	static Texture2D Saved() => Load(Path.Combine(Application.persistentDataPath, "pic2bobble.jpg"));
 
@@ -67,8 +76,8 @@ public class BobbleTests
 
 	static bool CamerasOn => MainScene.GameCamera.enabled && MainScene.BackgroundCamera.enabled;
 
-	// The head is stored, worn by the selected BOBBLE and every replacer, and the end screen shows over cameras that are off
-	static void HeadMade(MainBobbleScript bobble, string gender)
+	// The head is stored, worn by the selected BOBBLE and every replacer, and the end screen shows over cameras that are off; OK or back closes it
+	static void HeadMade(MainBobbleScript bobble, string gender, bool back = false)
 	{
 		Assert.True(bobble._EndScreen.activeSelf);
 		Assert.False(bobble._SelfieHelper.gameObject.activeSelf || bobble._GalleryHelper.gameObject.activeSelf);
@@ -81,8 +90,8 @@ public class BobbleTests
 		Assert.Equal(2, shown.Length);   // the player's head and the end screen's body of that gender
 		Assert.All(shown, r => Assert.Equal(Load(path).width, SpriteWidth(r)));
 		Assert.Equal(gender == "male", bobble._BobblePrefabChooser._Male.activeSelf);
-		Tap(bobble._EndScreen, "Ok");
-		Assert.False(bobble._EndScreen.activeSelf);
+		if (back) Back(); else Tap(bobble._EndScreen, "Ok");
+		Assert.False(bobble._EndScreen.activeSelf || BackButtonHandler.IsBobbleTheEndScreenActive);
 		Assert.True(GameManager.Instance._StartScreenCanvas.activeSelf);
 		Assert.True(CamerasOn);
 		Scene.NoExceptions();
@@ -99,6 +108,10 @@ public class BobbleTests
 			Tap(GameManager.Instance._BobbleButton);
 			Assert.True(sh.gameObject.activeSelf);
 			Assert.False(CamerasOn);
+			Back();
+			BackOnStartScreen(bobble);
+			Assert.Null(typeof(SelfieHelper).GetField("_myWCT", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(sh));
+			Tap(GameManager.Instance._BobbleButton);
 			Tap(hair.FemaleButton);
 			Tap(hair.MaleButton);
 			Tap(hair.FemaleButton);
@@ -127,6 +140,10 @@ public class BobbleTests
 			Assert.True(bobble._GalleryHelper.gameObject.activeSelf);
 			Assert.Null(bobble._GalleryHelper._GalleryPicTarget.texture);
 			Assert.False(BobbleHeadManager.IsBobbleConfigured());
+			Back();
+			BackOnStartScreen(bobble);
+			Back();                          // no bobble screen up: the quit pop-up
+			Assert.True(MainScene.Get<ClosePopUpHanlder>()._ClosePopUp.activeSelf);
 			Scene.NoExceptions();
 
 			// One 16 s frame: the 15 s timer runs (Update) before Bobblify's answer arrives (posted), which is dropped
@@ -185,7 +202,7 @@ public class BobbleTests
 			EngineHost.RunFrames(2);
 			// Turned a quarter counter-clockwise, not flipped
 			Corners(Saved(), B, W, R, G);
-			HeadMade(bobble, "male");
+			HeadMade(bobble, "male", true);
 		}
 		finally { Environment.SetEnvironmentVariable("SKI_GALLERY_PICTURE", null); }
 	}
