@@ -166,6 +166,7 @@ public class TutorialModeManager : MonoBehaviour {
 
         _gameHud = FindObjectOfType<GameHUDHelper>();
         _audioHandler = FindObjectOfType<AudioHandler>();
+        _IM = FindObjectOfType<InputManager>();
         _UIElements = _gameHud.gameObject;
         _MissionsPanel = _UIElements.transform.FindChild("MissionsPanel").gameObject;
         _WordsList = _UIElements.transform.FindChild("WordsList").gameObject;
@@ -457,7 +458,7 @@ public class TutorialModeManager : MonoBehaviour {
 	public void ShowTutorialText( bool state )
 	{
 		_tutRefHandler._TutorialTextPanel.SetActive( state );
-		GetComponent<RectTransform>().anchoredPosition = _PanelInitialPosition;
+		_tutRefHandler._TutorialTextPanel.GetComponent<RectTransform>().anchoredPosition = _PanelInitialPosition;
 	}
 
     //load terrain for the tutorial
