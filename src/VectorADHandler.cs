@@ -22,6 +22,8 @@ public class VectorADHandler : MonoBehaviour
             return;
         }
 
+        _instance._OnAdClosedHandler = onComplete;
+
         _instance.StartLoadingAdAsset
         (
             delegate
@@ -116,11 +118,14 @@ public class VectorADHandler : MonoBehaviour
         _ADCanvasRef.SetActive(state);
         _ADCameraRef.gameObject.SetActive(state);
 
-        StartPlayingAD();
+        if(state)
+        {
+            StartPlayingAD();
 
-        BackButtonHandler.IsVectorAdActive = true;
+            BackButtonHandler.IsVectorAdActive = true;
 
-		CBHAAnalyticsHandler.ReportScreen("VectorAD");
+			CBHAAnalyticsHandler.ReportScreen("VectorAD");
+        }
     }
 
     void StartPlayingAD()
@@ -154,6 +159,8 @@ public class VectorADHandler : MonoBehaviour
         {
 			CBHAAnalyticsHandler.ReportUIButtonPress("VectorAD" , "Close:NotComplete");
         }
+
+        ADComplete = false;
     }
 
     void OnApplicationFocus(bool state)
@@ -209,12 +216,12 @@ public class VectorADHandler : MonoBehaviour
 
         WWW www = WWW.LoadFromCacheOrDownload(bundlePath, 1);
 
+        yield return www;
+
         if(www.error != null)
         {
             Debug.LogError(www.error);
         }
-
-        yield return www;
 
         _bundle = www.assetBundle;
 
@@ -229,11 +236,18 @@ public class VectorADHandler : MonoBehaviour
             }
             else
             {
+                _bundle.Unload(true);
+                _bundle = null;
+
                 if(_OnAdClosedHandler != null)
                 {
                     _OnAdClosedHandler(false);
                 }
             }
+        }
+        else if(_OnAdClosedHandler != null)
+        {
+            _OnAdClosedHandler(false);
         }
 
         www.Dispose();

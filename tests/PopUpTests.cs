@@ -148,6 +148,23 @@ public class PopUpTests
 		ad._BtnCloseRef.GetComponent<Button>().onClick.Invoke();
 		Assert.Equal(new[] { false, true }, answers);
 		Assert.True(MainScene.GameCamera.enabled && MainScene.BackgroundCamera.enabled);
+
+		// a bundle that is missing, or that lacks the ad, answers false at each ShowAd and shows nothing
+		string dir = System.IO.Directory.CreateTempSubdirectory("ski-ad").FullName;
+		System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "noad_android"), "assets/vectorad/other.prefab\n");
+		foreach (string bundle in new[] { "missing", System.IO.Path.GetRelativePath(Application.streamingAssetsPath, System.IO.Path.Combine(dir, "noad")) })
+		{
+			Load();
+			ad = MainScene.Get<VectorADHandler>();
+			ad._ADBundlePath = bundle;
+			answers.Clear();
+			VectorADHandler.ShowAd(answers.Add);
+			EngineHost.RunFrames(2);
+			VectorADHandler.ShowAd(answers.Add);
+			EngineHost.RunFrames(2);
+			Assert.Equal(new[] { false, false }, answers);
+			Assert.False(ad._ADSpaceRef.activeSelf || BackButtonHandler.IsVectorAdActive);
+		}
 		Scene.NoExceptions();
 	}
 

@@ -53,5 +53,8 @@ namespace UnityEngine
 		{
 			return Contains(assetName) ? new GameObject(Path.GetFileNameWithoutExtension(assetName)) : null;
 		}
+
+		// Nothing stays loaded here: the asset names are all a bundle holds.
+		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }
