@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System.IO;
 using System;
+using System.Globalization;
 
 public class DailyRewardsHandler : MonoBehaviour {
 
@@ -725,9 +726,10 @@ public class DailyRewardsHandler : MonoBehaviour {
 		}
 
 		SetLastRewardClaimed(_nextReward);
+		bool forcedMode = _forcedMode;
 		ShowHomeScreen();
 
-		if (_forcedMode)
+		if (forcedMode)
 		{
 			CBHAAnalyticsHandler.ReportUIButtonPress(_ANALYTICS_DAILY_REWARDS_SCREEN, _ANALYTICS_PLAY_AS_FIRST_TIME);
 		}
@@ -918,7 +920,7 @@ public class DailyRewardsHandler : MonoBehaviour {
 	/// </summary>
 	private void SetLastUnlockedTime()
 	{
-		ZPlayerPrefs.SetString(_DR_KEY_LAST_UNLOCKED_TIME, DateTime.Now.ToString());
+		ZPlayerPrefs.SetString(_DR_KEY_LAST_UNLOCKED_TIME, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		PlayerPrefs.Save();
 		_numDaysSinceLastUnlocked = GetNumberOfDaysSinceLastUnlocked();
 	}
@@ -982,7 +984,7 @@ public class DailyRewardsHandler : MonoBehaviour {
 		if (ZPlayerPrefs.HasKey(_DR_KEY_LAST_UNLOCKED_TIME))
 		{
 			string lastUnlockedDateStr = ZPlayerPrefs.GetString(_DR_KEY_LAST_UNLOCKED_TIME);
-			DateTime lastUnlockedDate = DateTime.Parse(lastUnlockedDateStr);
+			DateTime lastUnlockedDate = DateTime.Parse(lastUnlockedDateStr, CultureInfo.InvariantCulture);
 			
 			return DateTime.Now.Subtract(lastUnlockedDate).Days;
 		}
@@ -1147,6 +1149,8 @@ public class DailyRewardsHandler : MonoBehaviour {
 			{
 				GameAnalyticsSDK.GameAnalytics.NewDesignEvent("DailyRewards:Scroll:" + Extensions.TrimForGA(drInfo._Character.ToString()));
 			}
+
+			_FirstTimeClamp = false;
 		}
 	}
 

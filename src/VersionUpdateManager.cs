@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using MiniJSONV;
 using BestHTTP;
 
@@ -181,7 +182,7 @@ public class VersionUpdateManager : MonoBehaviour
 		if (ZPlayerPrefs.HasKey (_VERSION_NUM_DAYS_TO_NAG_KEY))
         {
             string lastInfoDay = ZPlayerPrefs.GetString (_VERSION_LAST_INFO_DATE_KEY);
-			DateTime d = DateTime.Parse (lastInfoDay);
+			DateTime d = DateTime.Parse (lastInfoDay, CultureInfo.InvariantCulture);
             int diff = DateTime.Today.Subtract (d).Days;
             int days = ZPlayerPrefs.GetInt (_VERSION_NUM_DAYS_TO_NAG_KEY);
 
@@ -207,7 +208,7 @@ public class VersionUpdateManager : MonoBehaviour
     void SetNumberOfDaysToNag(int numDays)
     {
         ZPlayerPrefs.SetInt(_VERSION_NUM_DAYS_TO_NAG_KEY , numDays);
-        ZPlayerPrefs.SetString(_VERSION_LAST_INFO_DATE_KEY , DateTime.Today.ToShortDateString());
+        ZPlayerPrefs.SetString(_VERSION_LAST_INFO_DATE_KEY , DateTime.Today.ToString(CultureInfo.InvariantCulture));
 
 		ScheduleNotification(numDays);
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -17,8 +18,17 @@ public class DailyRewardsAndCarouselTests
 		PlayerPrefs.SetInt("DR_KEY_SHOWD0", 1);
 		if (unlocked >= 0) PlayerPrefs.SetInt(Unlocked, unlocked);
 		if (claimed >= 0) PlayerPrefs.SetInt(Claimed, claimed);
-		PlayerPrefs.SetString("DR_KEY_LAST_UNLOCKED_TIME", DateTime.Now.AddDays(-daysAgo).AddMinutes(-1).ToString());
+		PlayerPrefs.SetString("DR_KEY_LAST_UNLOCKED_TIME", DateTime.Now.AddDays(-daysAgo).AddMinutes(-1).ToString(CultureInfo.InvariantCulture));
 	};
+
+	// Runs a step with the device's locale set to name
+	static void InCulture(string name, Action step)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try { step(); }
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
 
 	// Notifications are scheduled after their pictures are written on a worker thread
 	static void UntilScheduled(int n)
@@ -63,7 +73,7 @@ public class DailyRewardsAndCarouselTests
 		Assert.True(Info(dr, 0)._Check.activeSelf && Info(dr, 1)._Glow.activeSelf && Info(dr, 2).IsLocked());
 		Assert.True(On(dr._BtnPlay));
 
-		dr._BtnPlay.onClick.Invoke();
+		InCulture("en-US", dr._BtnPlay.onClick.Invoke);
 		EngineHost.RunFrames(10);
 		Assert.False(dr._PanelRef.activeSelf);
 		Assert.Equal(PlayableCharacter.DEEPIKA, NewStoreManager.GetSelectedPlayableCharacter());
@@ -72,6 +82,12 @@ public class DailyRewardsAndCarouselTests
 		UntilScheduled(3);
 		Assert.Equal(new[] { 1, 2, 3 }, UnityBridge.Scheduled.Select(n => n.Id));
 		Assert.All(UnityBridge.Scheduled, n => Assert.StartsWith("Your day 3 ", n.Title));
+		Scene.NoExceptions();
+
+		// the device's locale changes after Play saved the unlock time: the next start that day shows nothing new
+		string unlockedAt = PlayerPrefs.GetString("DR_KEY_LAST_UNLOCKED_TIME");
+		InCulture("de-DE", () => dr = Load(() => { Days(1, 1, 0)(); PlayerPrefs.SetString("DR_KEY_LAST_UNLOCKED_TIME", unlockedAt); }));
+		Assert.False(dr._PanelRef.activeSelf);
 		Scene.NoExceptions();
 	}
 
