@@ -89,7 +89,7 @@ public static class MainScene
 		ch._ItemCount = n;
 		ch._ItemWidth = itemWidth;
 		ch._LerpFactor = 0.3f;
-		ch._ScrollSpeed = 40f;
+		ch._ScrollSpeed = 1200f;
 		ch._VelocityThreshold = 10f;
 		ch._LeftClampingButton = Btn("Left", g.transform, ch.ClampTowardsLeft);
 		ch._RightClampingButton = Btn("Right", g.transform, ch.ClampTowardsRight);

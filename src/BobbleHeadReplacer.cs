@@ -67,7 +67,7 @@ public class BobbleHeadReplacer : MonoBehaviour
     {
         _BobblePath = BobbleHeadManager.GetBobblePath();
 
-        if (_BobblePath != null)
+        if (_BobblePath != null && System.IO.File.Exists(_BobblePath))
         {
             pngData = System.IO.File.ReadAllBytes(_BobblePath);
             tex = new Texture2D(2, 2);

@@ -191,7 +191,7 @@ public class CarouselHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 
         while (Mathf.Abs(l_inlineTargetOffset - l_inlineMyOffset) > 0.001f)
         {
-            float l_inlineScrollDelta = _ScrollSpeed + Time.smoothDeltaTime;
+            float l_inlineScrollDelta = _ScrollSpeed * Time.smoothDeltaTime;
 
             if (l_inlineMyOffset < l_inlineTargetOffset)
             {

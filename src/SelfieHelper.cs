@@ -201,6 +201,9 @@ public class SelfieHelper : MonoBehaviour {
 		string fpath = Application.persistentDataPath +
 			"/pic2bobble.jpg";
 		File.WriteAllBytes(fpath, encoded);
+		Destroy(bigTexture);
+		Destroy(badData);
+		Destroy(goodData);
 
 		Debug.Log ("Saved image to " + fpath);
 
