@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 13 (coin bank) and 14 (boost bank), from the main scene's buttons.
+// The coin bank and the boost bank, from the main scene's buttons.
 public class BankTests
 {
 	static CoinBank bank;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 15-18: bobble head from a selfie or the gallery, the head in the game, the rate prompt after the first bobble run.
+// The bobble head from a selfie or the gallery, the head in the game, the rate prompt after the first bobble run.
 public class BobbleTests
 {
 	static readonly Color R = new Color(1f, 0f, 0f), G = new Color(0f, 1f, 0f), B = new Color(0f, 0f, 1f), W = Color.white;

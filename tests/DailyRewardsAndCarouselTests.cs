@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 11 (daily rewards) and 12 (the store carousels), from the main scene.
+// The daily rewards and the store carousels, from the main scene.
 public class DailyRewardsAndCarouselTests
 {
 	const string Unlocked = "DR_KEY_REWARD_UNLOCKED", Claimed = "DR_KEY_REWARD_CLAIMED";

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1-8 and 28: the game's flow from the start screen through runs, game over, trial modes, cameras and settings.
+// The game's flow from the start screen through runs, game over, trial modes, cameras and settings.
 public class GameFlowTests
 {
 	// rank < 0: a first install (tutorial); else a returning player at that rank, on its mission's word
@@ -34,7 +34,7 @@ public class GameFlowTests
 	static int Pref(string key) => ZPlayerPrefs.GetInt(key);
 
 	[Fact]
-	public void Job1_StartShowsStartScreenWithRankAndTutorialButtons()
+	public void StartShowsStartScreenWithRankAndTutorialButtons()
 	{
 		GameManager gm = Load();
 		Button[] hidden = { gm._Shopping, gm._BobbleButton, gm._SocialButton, gm._RewardsButton, gm._SettingsButton };
@@ -52,7 +52,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job2_PlayStartsRunAfterFirstPlayActions()
+	public void PlayStartsRunAfterFirstPlayActions()
 	{
 		// a player who claimed the last daily reward: the daily rewards' first-play action selects Barfila again
 		GameManager gm = Load(-1, () => { ZPlayerPrefs.SetInt("DR_KEY_REWARD_CLAIMED", 6); NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.SALMAN, 2); });
@@ -74,7 +74,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job3_GameOverAddsLaddoosRestartAndHome()
+	public void GameOverAddsLaddoosRestartAndHome()
 	{
 		GameManager gm = Load(3);
 		Play(gm);
@@ -108,7 +108,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job4_TryMeFromGameOverAndStore_TrialEndRestoresOwnCharacterAndMount()
+	public void TryMeFromGameOverAndStore_TrialEndRestoresOwnCharacterAndMount()
 	{
 		GameManager gm = Load(6, () => NewStoreManager.SetPlayableCharacterStatus(PlayableCharacter.SWEET_CHUTKI, (int)CharacterStatus.BOUGHT));
 		Play(gm);
@@ -168,7 +168,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job5_CameraFollowsHeightShakesAndFocuses()
+	public void CameraFollowsHeightShakesAndFocuses()
 	{
 		GameManager gm = Load(3);
 		Play(gm);
@@ -204,7 +204,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job6_CamerasOffBehindFullScreens()
+	public void CamerasOffBehindFullScreens()
 	{
 		GameManager gm = Load(3);
 		Play(gm);
@@ -222,7 +222,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job7_SettingsPanelTogglesAndOpensLinks()
+	public void SettingsPanelTogglesAndOpensLinks()
 	{
 		GameManager gm = Load(3);
 		Animator anim = gm._SettingsButtonForAnimation.GetComponent<Animator>();
@@ -244,7 +244,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job8_ProjectileModeOnOffOnce()
+	public void ProjectileModeOnOffOnce()
 	{
 		Load(3);
 		Assert.False(GameManager.IsProjectileModeOn);
@@ -263,7 +263,7 @@ public class GameFlowTests
 	}
 
 	[Fact]
-	public void Job28_AspectHelpersScaleWithCameraAspect()
+	public void AspectHelpersScaleWithCameraAspect()
 	{
 		Load(3);
 		Camera bg = MainScene.BackgroundCamera;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 19 (Facebook pop-ups and notification), 26 (Vector ad), 27 (back button and quit pop-up).
+// The Facebook pop-ups and notification, the Vector ad, the back button and the quit pop-up.
 public class PopUpTests
 {
 	static FBPopUpController Load(Action before = null)
@@ -28,7 +28,7 @@ public class PopUpTests
 	}
 
 	[Fact]
-	public void Job19_SocialButtonLoginUnlocksRoboBheemThenInvites()
+	public void SocialButtonLoginUnlocksRoboBheemThenInvites()
 	{
 		FBPopUpController fb = Load();
 		FBNotificationHandler note = MainScene.Get<FBNotificationHandler>();
@@ -124,7 +124,7 @@ public class PopUpTests
 	}
 
 	[Fact]
-	public void Job26_VectorAdShowsAndReportsCompletion()
+	public void VectorAdShowsAndReportsCompletion()
 	{
 		Load();
 		VectorADHandler ad = MainScene.Get<VectorADHandler>();
@@ -194,7 +194,7 @@ public class PopUpTests
 	}
 
 	[Fact]
-	public void Job27_BackClosesOpenScreenThenTogglesQuitPopUp()
+	public void BackClosesOpenScreenThenTogglesQuitPopUp()
 	{
 		Load();
 		GameObject quit = MainScene.Get<ClosePopUpHanlder>()._ClosePopUp;

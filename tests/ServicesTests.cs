@@ -15,7 +15,7 @@ using Org.BouncyCastle.Asn1.X509;
 using UnityEngine;
 using Xunit;
 
-// Jobs 20-25: custom analytics, push scheduling, push prompts, boot prompts, update info, TLS pinning.
+// Custom analytics, push scheduling, push prompts, boot prompts, update info, TLS pinning.
 // Each test has its own backend stand-in; the client reaches it through SKI_BACKEND_ADDRESS (reset after).
 public class ServicesTests : IDisposable
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 9-10: the tutorial on a first run, its events and exit; its missions
+// The tutorial on a first run, its events and exit; its missions
 public class TutorialTests
 {
 	static void Ev(TutorialEvent e, int v) => TutorialModeManager.TriggerEvent(e, v);
