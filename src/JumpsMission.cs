@@ -3,7 +3,7 @@ using System;
 public class JumpsMission : ITutorialMissionHandler
 {
    TutorialMissionInfo _tutMissionInfo;
-	int _jumpsMade;
+	int _jumpsToMake;
 	TutorialModeManager _tutManagerRef;
 	bool _missionActive;
     ItemCheckPanel _checkPanelRef;
@@ -21,7 +21,7 @@ public class JumpsMission : ITutorialMissionHandler
             return;
         }
 		_tutMissionInfo = tutMissionInfo;
-        _jumpsMade = _tutMissionInfo._Count;
+        _jumpsToMake = _tutMissionInfo._Count;
 
         GameManager.SetGameOverOverrideForTutorial( OnPlayerDie );
         _tutManagerRef._OnPlayerJumpedOverObstacles = OnPlayerJumped;
@@ -52,7 +52,7 @@ public class JumpsMission : ITutorialMissionHandler
     {
         if( t != null && t != string.Empty )
         {
-            t = t.Replace( "$C", string.Empty + _jumpsMade);
+            t = t.Replace( "$C", string.Empty + _jumpsToMake);
         }
 
         _tutManagerRef.SetTutorialMissionText( t );
@@ -77,10 +77,10 @@ public class JumpsMission : ITutorialMissionHandler
             return;
         }
 
-		_jumpsMade--;
-        _checkPanelRef.CheckItem( _tutMissionInfo._Count - _jumpsMade );
+		_jumpsToMake--;
+        _checkPanelRef.CheckItem( _tutMissionInfo._Count - _jumpsToMake );
 
-		if( _jumpsMade > 0 )
+		if( _jumpsToMake > 0 )
 		{
 			UpdateMissionText( _tutMissionInfo._MissionText );
 			return;

@@ -3,7 +3,7 @@ using System;
 public class ThaliCollectionMission : ITutorialMissionHandler
 {
     TutorialMissionInfo _tutMissionInfo;
-    int _thalisCollected;
+    int _thalisToCollect;
     TutorialModeManager _tutManagerRef;
     bool _missionActive;
     ItemCheckPanel _checkPanelRef;
@@ -36,7 +36,7 @@ public class ThaliCollectionMission : ITutorialMissionHandler
             return;
         }
 		_tutMissionInfo = tutMissionInfo;
-        _thalisCollected = _tutMissionInfo._Count;
+        _thalisToCollect = _tutMissionInfo._Count;
 
         SimpleEventManager.RegisterForEvent(GameEvents.Thali_Collected, OnThaliCollected );
 
@@ -53,7 +53,7 @@ public class ThaliCollectionMission : ITutorialMissionHandler
     {
         if( t != null && t != string.Empty )
         {
-            t = t.Replace( "$C", string.Empty + _thalisCollected);
+            t = t.Replace( "$C", string.Empty + _thalisToCollect);
         }
 
         _tutManagerRef.SetTutorialMissionText( t );
@@ -68,7 +68,7 @@ public class ThaliCollectionMission : ITutorialMissionHandler
             return;
         }
 
-        if( _thalisCollected > 0 )
+        if( _thalisToCollect > 0 )
         {
             return;
         }
@@ -86,10 +86,10 @@ public class ThaliCollectionMission : ITutorialMissionHandler
             return;
         }
 
-        _thalisCollected--;
-        _checkPanelRef.CheckItem( _tutMissionInfo._Count - _thalisCollected );
+        _thalisToCollect--;
+        _checkPanelRef.CheckItem( _tutMissionInfo._Count - _thalisToCollect );
 
-         if( _thalisCollected > 0 )
+         if( _thalisToCollect > 0 )
          {
             UpdateMissionText( _tutMissionInfo._MissionText );
             return;
