@@ -125,9 +125,7 @@ public class CarouselHandler : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         float l_abscissa = -_MyContentRectTransform.offsetMin.x;
         int l_indexInCenter = (int)Mathf.Ceil((l_abscissa + _ItemWidth / 2f) / _ItemWidth);
         l_indexInCenter = Mathf.Clamp(l_indexInCenter, 1, _ItemCount);
-        CarouselItem l_csc = _MyContent.transform.GetChild(l_indexInCenter).GetComponent<CarouselItem>();
-
-        _LastCarouselItemInCenter = l_csc;
+        _LastCarouselItemInCenter = _MyContent.transform.GetChild(l_indexInCenter).GetComponent<CarouselItem>();
     }
 
     public void OnEndDrag(PointerEventData data)

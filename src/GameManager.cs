@@ -964,13 +964,13 @@ public class GameManager : MonoBehaviour {
         List<UnlockReward> list = new List<UnlockReward>(arr);
         for(int i = 0, iMax = _mountUpgradeFilter.GetLength(0); i < iMax; ++i) {
             // no need to look further into the list, if the upgrade has already been unlocked 
-            int obj = list.IndexOf(_mountUpgradeFilter[i, 1]);
-            if(obj < 0 || obj >= lockedIndex) {
+            int index = list.IndexOf(_mountUpgradeFilter[i, 1]);
+            if(index < 0 || index >= lockedIndex) {
                 continue;
             }
 
-            obj = list.IndexOf(_mountUpgradeFilter[i, 0]);
-            if(obj < 0 || obj >= lockedIndex) {
+            index = list.IndexOf(_mountUpgradeFilter[i, 0]);
+            if(index < 0 || index >= lockedIndex) {
                 continue;
             }
 
@@ -1126,10 +1126,10 @@ public class GameManager : MonoBehaviour {
 
     private void SetStartButtonText() {
         if(TutorialModeManager.IsTutorialEnabled()) {
-            _LevelText.text = ((TutorialModeManager.GetPlayerRank())).ToString();
+            _LevelText.text = TutorialModeManager.GetPlayerRank().ToString();
         }
         else {
-            _LevelText.text = ((RankAndMissionsHandler.GetCurrentRank() + 1)).ToString();
+            _LevelText.text = (RankAndMissionsHandler.GetCurrentRank() + 1).ToString();
         }
     }
 }
