@@ -362,11 +362,11 @@ public class DailyRewardsHandler : MonoBehaviour {
 
 		_CarouselHandler._OnNewItemInCenter = ( CarouselItem it ) => 
 		{
-			DailyRewardInfo hit = it.GetComponent<DailyRewardInfo>();
+			DailyRewardInfo drInfo = it.GetComponent<DailyRewardInfo>();
 			
-			if (hit != null)
+			if (drInfo != null)
 			{
-				HandleItemSelected(hit);
+				HandleItemSelected(drInfo);
 			}
 		};
 
@@ -445,9 +445,8 @@ public class DailyRewardsHandler : MonoBehaviour {
 		{
 			return null;
 		}
-		CarouselItem cItem = _itemList[ind];
 		
-		return cItem.gameObject.GetComponent<DailyRewardInfo>();
+		return _itemList[ind].gameObject.GetComponent<DailyRewardInfo>();
 	}
 
 	/// <summary>
@@ -467,9 +466,8 @@ public class DailyRewardsHandler : MonoBehaviour {
 		{
 			return null;
 		}
-		CarouselItem cItem = _itemList[ind];
 
-		return cItem.gameObject.GetComponent<DailyRewardInfo>();
+		return _itemList[ind].gameObject.GetComponent<DailyRewardInfo>();
 	}
 
 	/// <summary>
@@ -578,38 +576,38 @@ public class DailyRewardsHandler : MonoBehaviour {
 			return;
 		}
 
-		ZPlayerPrefs.SetInt(_DR_KEY_SHOWD0, (int)1);
+		ZPlayerPrefs.SetInt(_DR_KEY_SHOWD0, 1);
 		PlayerPrefs.Save();
 	}
 
 	/// <summary>
 	/// Schedules the local notification.
 	/// </summary>
-	/// <param name='rid'>
-	/// Rid.
+	/// <param name='id'>
+	/// Id.
 	/// </param>
-	/// <param name='ims'>
-	/// Ims.
+	/// <param name='delayMs'>
+	/// Delay in milliseconds.
 	/// </param>
-	/// <param name='tit'>
-	/// Tit.
+	/// <param name='title'>
+	/// Title.
 	/// </param>
-	/// <param name='bod'>
-	/// Bod.
+	/// <param name='body'>
+	/// Body.
 	/// </param>
-	/// <param name='tic'>
-	/// Tic.
+	/// <param name='ticker'>
+	/// Ticker.
 	/// </param>
-	/// <param name='ico'>
-	/// Ico.
+	/// <param name='icon'>
+	/// Icon.
 	/// </param>
-	/// <param name='img'>
+	/// <param name='image'>
 	/// Image.
 	/// </param>
-	private void ScheduleLocalNotification(int rid, int ims, string tit, string bod, string tic, string ico, string img, string bcp, string tid, string pid)
+	private void ScheduleLocalNotification(int id, int delayMs, string title, string body, string ticker, string icon, string image, string buttonCopy, string gaTrackingLabel, string gaPropertyID)
 	{
-		GoogleAnalyticsV4.getInstance().LogEvent("PN", "scheduled", tid, ((long)1));
-		_UnityBridgeRef.ScheduleLocalNotification(rid, ims, tit, bod, tic, ico, img, bcp, false, tid, pid);
+		GoogleAnalyticsV4.getInstance().LogEvent("PN", "scheduled", gaTrackingLabel, 1);
+		_UnityBridgeRef.ScheduleLocalNotification(id, delayMs, title, body, ticker, icon, image, buttonCopy, false, gaTrackingLabel, gaPropertyID);
 	}
 
 	/// <summary>
@@ -628,18 +626,18 @@ public class DailyRewardsHandler : MonoBehaviour {
 		int secondReminderTime = (int)_SecondReminderInterval * 60 * 60 * 1000;
 		int thirdReminderTime = (int)_ThirdReminderInterval * 60 * 60 * 1000;
 
-		DailyNotificationProps cax = _NotificationProps[_nextReward + 1];
+		DailyNotificationProps rewardNotificationProps = _NotificationProps[_nextReward + 1];
 
 		// Write the notification images to the persistent data path.
 
 		string firstImagePath = Application.persistentDataPath + "/d7_notif1.jpg";
-		byte[] firstImageBytes = Resources.Load<TextAsset>(cax._First._ImageName).bytes;
+		byte[] firstImageBytes = Resources.Load<TextAsset>(rewardNotificationProps._First._ImageName).bytes;
 	
 		string secondImagePath = Application.persistentDataPath + "/d7_notif2.jpg";
-		byte[] secondImageBytes = Resources.Load<TextAsset>(cax._Second._ImageName).bytes;
+		byte[] secondImageBytes = Resources.Load<TextAsset>(rewardNotificationProps._Second._ImageName).bytes;
 
 		string thirdImagePath = Application.persistentDataPath + "/d7_notif3.jpg";
-		byte[] thirdImageBytes = Resources.Load<TextAsset>(cax._Third._ImageName).bytes;
+		byte[] thirdImageBytes = Resources.Load<TextAsset>(rewardNotificationProps._Third._ImageName).bytes;
 
 		string buttonCopy = "Play Chhota Bheem Game";
 
@@ -653,9 +651,9 @@ public class DailyRewardsHandler : MonoBehaviour {
 				ThreadingUtils.RunOnForegroundQueue(
 					() =>
 					{
-						ScheduleLocalNotification(1, firstReminderTime, cax._First._Title, cax._First._Body, cax._First._Title, "small_icon", firstImagePath, buttonCopy, "daily_notif1", GoogleAnalyticsV4.GAPropertyID());
-						ScheduleLocalNotification(2, secondReminderTime, cax._Second._Title, cax._Second._Body, cax._Second._Title, "small_icon", secondImagePath, buttonCopy, "daily_notif2", GoogleAnalyticsV4.GAPropertyID());
-						ScheduleLocalNotification(3, thirdReminderTime, cax._Third._Title, cax._Third._Body, cax._Third._Title, "small_icon", thirdImagePath, buttonCopy, "daily_notif3", GoogleAnalyticsV4.GAPropertyID());
+						ScheduleLocalNotification((int)PushNotificationIds.DailyRewards_FirstReminder, firstReminderTime, rewardNotificationProps._First._Title, rewardNotificationProps._First._Body, rewardNotificationProps._First._Title, "small_icon", firstImagePath, buttonCopy, "daily_notif1", GoogleAnalyticsV4.GAPropertyID());
+						ScheduleLocalNotification((int)PushNotificationIds.DailyRewards_SecondReminder, secondReminderTime, rewardNotificationProps._Second._Title, rewardNotificationProps._Second._Body, rewardNotificationProps._Second._Title, "small_icon", secondImagePath, buttonCopy, "daily_notif2", GoogleAnalyticsV4.GAPropertyID());
+						ScheduleLocalNotification((int)PushNotificationIds.DailyRewards_ThirdReminder, thirdReminderTime, rewardNotificationProps._Third._Title, rewardNotificationProps._Third._Body, rewardNotificationProps._Third._Title, "small_icon", thirdImagePath, buttonCopy, "daily_notif3", GoogleAnalyticsV4.GAPropertyID());
 					}
 				);
 			}
@@ -874,11 +872,11 @@ public class DailyRewardsHandler : MonoBehaviour {
 		int m = 0; // m is the index into _ItemList
 		_itemList = new CarouselItem[n-2]; // since we have two dummy items
 
-		Transform ptx = _CarouselHandler._MyContent.transform;
+		Transform contentTransform = _CarouselHandler._MyContent.transform;
 
 		for (int i = 0; i < n; i++)
 		{
-			CarouselItem cItem = ptx.GetChild(i).GetComponent<CarouselItem>();
+			CarouselItem cItem = contentTransform.GetChild(i).GetComponent<CarouselItem>();
 			
 			if (cItem == null)
 			{

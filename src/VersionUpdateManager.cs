@@ -71,9 +71,7 @@ public class VersionUpdateManager : MonoBehaviour
 
 	bool IsFreshInstall ()
 	{
-		bool ret = !ZPlayerPrefs.HasKey (_VERSION_LAST_VERSION);
-
-		return ret;
+		return !ZPlayerPrefs.HasKey (_VERSION_LAST_VERSION);
 	}
 
 	void SetDefaultDaysToNag ()
@@ -265,7 +263,7 @@ public class VersionUpdateManager : MonoBehaviour
 
 		int time = days * 24 * 60 * 60 * 1000;
 		
-		ScheduleLocalNotification (4, time, _UpdateNotificationTitle, _UpdateNotificationBody, _UpdateNotificationTitle, "small_icon", string.Empty, _UpdateNotificationButtonCopy, "version_update" , GoogleAnalyticsV4.GAPropertyID());
+		ScheduleLocalNotification ((int)PushNotificationIds.Update, time, _UpdateNotificationTitle, _UpdateNotificationBody, _UpdateNotificationTitle, "small_icon", string.Empty, _UpdateNotificationButtonCopy, "version_update" , GoogleAnalyticsV4.GAPropertyID());
 	}
 
 	void ScheduleLocalNotification (int id, int time, string title, string body, string ticker, string icon, string image, string buttonCopy, string gaTrackingLabel, string gaPropertyID)
