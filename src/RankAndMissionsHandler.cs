@@ -77,9 +77,9 @@ public class RankAndMissionsHandler : MonoBehaviour
         SaveProgress();
     }
 
-    public static void HardSetMissionWord(int word)
+    public static void HardSetMissionWord(int wordIndex)
     {
-        ZPlayerPrefs.SetInt(MISSION_WORD, word);
+        ZPlayerPrefs.SetInt(MISSION_WORD, wordIndex);
         SaveProgress();
     }
 
@@ -103,12 +103,12 @@ public class RankAndMissionsHandler : MonoBehaviour
     public static string GetPresentMissionWord()
     {
         RankInfo[] ranks = Ranks();
-        int word = LoadActiveMissionWord();
-        if (word < 0 || word >= ranks.Length || ranks[word]._MissionWord == null)
+        int wordIndex = LoadActiveMissionWord();
+        if (wordIndex < 0 || wordIndex >= ranks.Length || ranks[wordIndex]._MissionWord == null)
         {
             return string.Empty;
         }
-        return ranks[word]._MissionWord;
+        return ranks[wordIndex]._MissionWord;
     }
 
     public static bool IsMissionAchieved()

@@ -22,9 +22,9 @@ public class StoreScreenController : MonoBehaviour
             _CharacterInCenter = pc;
             ShowTryButtons();
         };
-        _MountsCarousel._OnNewMountInCenter += (mt, mut) => {
-            _MountInCenter = mt;
-            _MountUpgradeInCenter = mut;
+        _MountsCarousel._OnNewMountInCenter += (mount, upgrade) => {
+            _MountInCenter = mount;
+            _MountUpgradeInCenter = upgrade;
             ShowTryButtons();
         };
     }
