@@ -238,14 +238,10 @@ public class VectorADHandler : MonoBehaviour
             {
                 _bundle.Unload(true);
                 _bundle = null;
-
-                if(_OnAdClosedHandler != null)
-                {
-                    _OnAdClosedHandler(false);
-                }
             }
         }
-        else if(_OnAdClosedHandler != null)
+
+        if(_bundle == null && _OnAdClosedHandler != null)
         {
             _OnAdClosedHandler(false);
         }
